@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class hexblock : MonoBehaviour {
+
+    GameObject cc;
+    WaypointNode wn;
+
+    public int awwd;
+
+    /// <summary>
+    /// Tapping the hex hides it. OnMouseUp fires only if this object has a collider.
+    /// </summary>
+    void OnMouseUp()
+    {
+        this.gameObject.SetActive(false);
+    }
+}
