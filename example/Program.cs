@@ -1,0 +1,137 @@
+// The example host: it does the engine's part. It builds the scene named on the command line
+// (HomeHN by default), then reads one command a line from standard input (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Host
+{
+    static readonly List<Pathfinding2D> movers = new List<Pathfinding2D>();
+
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "HomeHN");
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0) continue;
+            if (w[0] == "quit") break;
+            try { Command(w); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("usage: see README.md"); }
+        }
+    }
+
+    /// <summary>Forgets everything, then loads the scene and gives the application focus.</summary>
+    public static void Start(string scene)
+    {
+        Engine.Reset();
+        movers.Clear();
+        Engine.SceneBuilder = Scenes.Build;
+        Engine.LoadScene(scene);
+        foreach (GameObject g in Engine.Objects.ToList()) g.SendMessage("OnApplicationFocus", true);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (int n = Mathf.RoundToInt(seconds / Time.deltaTime); n > 0 && !Engine.QuitRequested; n--)
+        {
+            movers.RemoveAll(m => !m);
+            foreach (Pathfinding2D m in movers) m.Move();
+            Engine.Frame();
+        }
+    }
+
+    static GameObject Named(string name)
+    {
+        GameObject g = Engine.Find(name);
+        if (g == null) Console.WriteLine("no object named " + name);
+        return g;
+    }
+
+    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    public static void Command(string[] w)
+    {
+        GameObject g;
+        switch (w[0])
+        {
+            case "tap":
+                if ((g = Named(w[1])) != null) { Engine.Tap(g); Run(2); }
+                break;
+            case "click":
+                if ((g = Named(w[1])) != null)
+                {
+                    Button b = g.GetComponent<Button>();
+                    if (b != null && b.interactable && g.activeInHierarchy) b.onClick.Invoke();
+                    else Console.WriteLine(w[1] + " cannot be pressed");
+                    Run(2);
+                }
+                break;
+            case "key":
+                if (w[1] == "escape") { Engine.PressKey(KeyCode.Escape); Run(2); }
+                break;
+            case "swipe":
+                if ((g = Named(w[1])) != null) { Engine.Swipe(new Vector2(540, 960), F(w[2]), F(w[3])); Run(2); }
+                break;
+            case "wait":
+                Run(F(w[1]));
+                break;
+            case "goto":
+                if ((g = Named(w[1])) != null)
+                {
+                    Pathfinding2D p = g.GetComponent<Pathfinding2D>();
+                    var target = new Vector3(F(w[2]), F(w[3]), 0);
+                    if (p.JS) p.FindJSPath(new[] { g.transform.position, target });
+                    else p.FindPath(g.transform.position, target);
+                    if (!movers.Contains(p)) movers.Add(p);
+                    Run(2);
+                }
+                break;
+            case "show":
+                if ((g = Named(w[1])) != null) Console.WriteLine(Show(g));
+                break;
+            case "prefs":
+                foreach (var kv in PlayerPrefs.All) Console.WriteLine(kv.Key + " = " + kv.Value);
+                break;
+            case "scene":
+                Console.WriteLine("scene " + Engine.ActiveScene + ": " + string.Join(", ", Engine.Objects.Select(o => o.name)));
+                break;
+            default:
+                Console.WriteLine("unknown command " + w[0]);
+                break;
+        }
+    }
+
+    /// <summary>The object's state, its UI state, its scripts' public fields and what its OnGUI drew last.</summary>
+    public static string Show(GameObject g)
+    {
+        Transform t = g.transform;
+        var lines = new List<string>
+        {
+            string.Format("{0}: active {1}, position {2}, rotation {3}, scale {4}", g.name, g.activeInHierarchy, t.position, t.rotation, t.localScale)
+        };
+        foreach (Component c in g.GetComponents<Component>())
+        {
+            if (c is Transform && !(c is RectTransform)) continue;
+            var fields = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)
+                .Where(f => f.Name != "name").Select(f => f.Name + "=" + Value(f.GetValue(c)));
+            var props = new[] { "isPlaying", "Playing" }
+                .Select(n => c.GetType().GetProperty(n)).Where(p => p != null).Select(p => p.Name + "=" + Value(p.GetValue(c)));
+            lines.Add("  " + c.GetType().Name + ": " + string.Join(", ", fields.Concat(props)));
+            if (c is MonoBehaviour m && Engine.GuiLabels.TryGetValue(m, out string label)) lines.Add("  OnGUI: " + label);
+        }
+        return string.Join("\n", lines);
+    }
+
+    static string Value(object v)
+    {
+        if (v is string s) return "\"" + s + "\"";
+        if (v is System.Collections.IEnumerable e) return "[" + string.Join(", ", e.Cast<object>().Select(Value)) + "]";
+        return v?.ToString() ?? "null";
+    }
+}
