@@ -26,7 +26,7 @@ public static class Host
         }
     }
 
-    /// <summary>Forgets everything, then loads the scene and gives the application focus.</summary>
+    /// <summary>Forgets everything, loads the scene, gives the application focus and runs 2 s.</summary>
     public static void Start(string scene)
     {
         Engine.Reset();
@@ -34,6 +34,7 @@ public static class Host
         Engine.SceneBuilder = Scenes.Build;
         Engine.LoadScene(scene);
         foreach (GameObject g in Engine.Objects.ToList()) g.SendMessage("OnApplicationFocus", true);
+        Run(2);
     }
 
     public static void Run(float seconds)
@@ -53,6 +54,12 @@ public static class Host
         return g;
     }
 
+    static bool Pressable(Transform t)
+    {
+        Button b = t.GetComponent<Button>();
+        return (b == null || b.interactable) && (t.parent == null || Pressable(t.parent));
+    }
+
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     public static void Command(string[] w)
@@ -67,13 +74,16 @@ public static class Host
                 if ((g = Named(w[1])) != null)
                 {
                     Button b = g.GetComponent<Button>();
-                    if (b != null && b.interactable && g.activeInHierarchy) b.onClick.Invoke();
+                    // A button inside another button's panel is pressable only while that one is.
+                    if (b != null && g.activeInHierarchy && Pressable(g.transform)) b.onClick.Invoke();
                     else Console.WriteLine(w[1] + " cannot be pressed");
                     Run(2);
                 }
                 break;
             case "key":
-                if (w[1] == "escape") { Engine.PressKey(KeyCode.Escape); Run(2); }
+                // "key escape 2" presses it twice, a frame apart, as a quick double press.
+                for (int i = w.Length > 2 ? int.Parse(w[2]) : 1; i > 0 && w[1] == "escape"; i--) Engine.PressKey(KeyCode.Escape);
+                Run(2);
                 break;
             case "swipe":
                 if ((g = Named(w[1])) != null) { Engine.Swipe(new Vector2(540, 960), F(w[2]), F(w[3])); Run(2); }

@@ -11,6 +11,7 @@ public static partial class Scenes
     public static void Build(string name)
     {
         if (name == "Path2D") Path2D();
+        else if (IsLevel(name)) Level(name);
         else Console.WriteLine("no scene named " + name);
     }
 

@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour {
     public Text MoveCountTxt;    //To show the variable pwr on the screen
 
     public int FreezePwr;
-    int FaketarPwr;
+    public int FaketarPwr;
     public int DoublePwr;
     public int deletePwr;
     public int NonBlockPwr;
@@ -789,6 +789,8 @@ public class GameManager : MonoBehaviour {
                 {
                     undoAnim.Stop();
                     gameOverUndo = false;
+                    // Brings back the target that the piece's step took.
+                    foreach (GameObject t in targs) t.SetActive(true);
                     Undo();
                 }
             }

@@ -193,7 +193,12 @@ public class Pathfinding : MonoBehaviour
             gm.enemsFreezed.Add(this);
             TargetInitialize();
         }
-        else gm.CanClickCont();
+        else {
+            // A counting turn passes at the piece's node, and the piece keeps its line.
+            dline = true;
+            NodeOn.NodeBlockPass();
+            NodeOn.TriaMoveablesIn(true);
+        }
     }
 
     /// <summary>
@@ -211,7 +216,7 @@ public class Pathfinding : MonoBehaviour
 
         else if (freezeTurn == 0)
         {
-            freezed = true;
+            freezed = false;
             gameObject.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0.5f);
             freezeTurn = 1;
             refreezing = true;
@@ -282,6 +287,7 @@ public class Pathfinding : MonoBehaviour
     /// unless the first one reached a target.
     /// </summary>
     IEnumerator EndPath() {
+        WaypointNode landed = NodeOn;
         var targetRotation = Quaternion.LookRotation (Vector3.forward, Path[0] - tr.position);
         int z = 10;
         while (z > 0) {
@@ -306,6 +312,8 @@ public class Pathfinding : MonoBehaviour
                 lookedf = false;
             }
 
+            NodeOn.OutEnColor();
+            UndoOut = true;
             tr.position = Path[0];
 
             if (Path.Count <= 2) {
@@ -340,15 +348,15 @@ public class Pathfinding : MonoBehaviour
                 tr.rotation = Quaternion.LookRotation (Vector3.forward, Path[1] - tr.position);
             }
 
-            // A doubler that does not stop early records history only after the second step. Both
-            // steps then form one undo entry.
+            // The step's entry takes the place of the move's, so one undo reverts both. A doubler
+            // that does not stop early writes it only after the second step.
             if (!doubler) {
-                positions.Insert(0, Path[0]);
+                positions[0] = Path[0];
                 lookposs.Add(Path[1]);
             }
             else {
                 if (collied){
-                    positions.Insert(0, Path[0]);
+                    positions[0] = Path[0];
                     lookposs.Add(Path[1]);
                 }
             }
@@ -376,6 +384,8 @@ public class Pathfinding : MonoBehaviour
 
                     // Path[0] is the former Path[1], since the first step already removed its
                     // point.
+                    NodeOn.OutEnColor();
+                    UndoOut = true;
                     tr.position = Path[0];
 
                     if (Path.Count <= 2) {
@@ -404,7 +414,7 @@ public class Pathfinding : MonoBehaviour
                         tr.rotation = Quaternion.LookRotation (Vector3.forward, Path[1] - tr.position);
                     }
 
-                    positions.Insert(0, Path[0]);
+                    positions[0] = Path[0];
                     lookposs.Add(Path[1]);                    
                     Path.RemoveAt(0);
 
@@ -419,7 +429,10 @@ public class Pathfinding : MonoBehaviour
                 else collied = false;
             }
             // Releases the wait loop in PathCheck.
-            canMove = false;  
+            canMove = false;
+            // The node where the player's move landed burns, or passes when it is non-blocking.
+            if (landed.nonBlock) landed.NodeBlockPass();
+            else landed.NodeBlocker();
         }
     }
 
@@ -427,14 +440,13 @@ public class Pathfinding : MonoBehaviour
     {
         if (dline) {
             if (positions.Count >= 1) {
-            // A frozen piece at count 1 undoes by going back to 2 instead of moving. When the 1
-            // came from UndoFreeze, the flag is consumed and the move is undone as usual.
+            // A frozen piece at count 1 goes back to 2 as its move is undone. When the 1 came from
+            // UndoFreeze, the flag is consumed and only the move is undone.
             if (freezeTurn == 1) {
                 if (!refreezing) {
                     freezeTurn = 2;
                     sr.sprite = sprites[freezeTurn];
                     gameObject.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0.5f);
-                    return;
                 }
                 else refreezing = false;
             }
@@ -667,9 +679,16 @@ public class Pathfinding : MonoBehaviour
 
     void OnMouseUpAsButton() {
         if (gm.canClick) {
+            // With the freeze power chosen, the tapped piece freezes for two of its turns.
+            if (gm.canFreeze) {
+                freezeTurn = 2;
+                sr.sprite = sprites[freezeTurn];
+                gm.NonFrzenemys.Add(this);
+                gm.TurnAction(2);
+            }
             // Only a greyed piece, which has no line and is frozen, can be tapped back into play.
             // It is placed first in gm.enemys.
-            if (!dline && freezed)
+            else if (!dline && freezed)
             {
                 gm.enemys.Insert(0, this);
                 justUnFreezed = true;
@@ -746,7 +765,10 @@ public class Pathfinding : MonoBehaviour
                     targets.RemoveAt(targnum);
                     TargetInitialize();
                 }
-                else WaypointPathfinder.Instance.NodePass();
+                else {
+                    dline = true;
+                    WaypointPathfinder.Instance.NodePass();
+                }
             }
             return;
         }
@@ -774,6 +796,7 @@ public class Pathfinding : MonoBehaviour
         else {
             // Skipped while canMove is set, so the final request from Changet is not scored again.
             if (!canMove) Changet();
+            else StartCoroutine(EndPath());
         }
     }
 

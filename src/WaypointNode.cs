@@ -333,7 +333,14 @@ public class WaypointNode : MonoBehaviour
 		if(walkable){
 			if(manager.canClick){
 				
-				if(manager.NonBlocker && !selfUnblocker && sUnCount<1 && !diaHex && !doubl){
+				if(manager.canFake){
+					if(onEnem == false){
+						OnEnColor();
+						manager.FakeTar(this);
+					}else{manager.CamShake();}
+				}else if(manager.delSq && diaHex){
+					DeleteDia();
+				}else if(manager.NonBlocker && !selfUnblocker && sUnCount<1 && !diaHex && !doubl){
 					if(!nonBlock){
 						sUnCount=3;
 						unblocking=true;
@@ -827,11 +834,22 @@ public class WaypointNode : MonoBehaviour
 		}
 	}
 	
+	private void DeleteDia(){
+		GameObject dia = hextile.GetChild(0).gameObject;
+		dia.SetActive(false);
+		diaHex=false;
+		for(int i =0;i<nC;i++){
+		neighbors[i].CostUp();
+		}
+		manager.dias.Add(dia);
+		manager.TurnAction(8);
+	}
+	
 	public void UndoDelete(){
 
 	
-			onEnem=true;
-			nonBlock=true;
+			onEnem=false;
+			diaHex=true;
 			hextileSpr.color = new Color32(251, 252, 252, 255);
 			
 			for(int i =0;i<nC;i++){

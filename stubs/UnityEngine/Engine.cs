@@ -156,7 +156,7 @@ namespace UnityEngine
                 {
                     g.destroyed = true;
                     objects.Remove(g);
-                    foreach (Component c in g.components) Remove(c);
+                    foreach (Component c in g.components.ToList()) Remove(c);
                 }
                 go.transform.parent?.children.Remove(go.transform);
                 kept.Remove(go);
