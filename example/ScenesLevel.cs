@@ -59,7 +59,7 @@ public static partial class Scenes
 
     static Pathfinding Piece(string name, WaypointNode at, GameManager gm, bool active)
     {
-        var g = Obj(name, at.position + new Vector3(0, 0, -1));
+        var g = Obj(name, at.position);
         Box(g, new Vector3(0.5f, 0.5f, 4), "Player").center = new Vector3(0, 0, 0.5f);
         GameObject s = Sprite(name + "Sprite", g.transform.position, g.transform);
         s.transform.localScale = new Vector3(0.5f, 0.5f, 0);
@@ -125,7 +125,7 @@ public static partial class Scenes
             grid.DisallowedTags.Add("PatrolAI");
         }
 
-        var patrol = Obj("Patrol", nodes[10].position + new Vector3(0, 0, -1));
+        var patrol = Obj("Patrol", nodes[10].position);
         Box(patrol, new Vector3(0.5f, 0.5f, 4), "PatrolAI");
         Sprite("PatrolSprite", patrol.transform.position, patrol.transform);
         var ai = patrol.AddComponent<patrolAI>();

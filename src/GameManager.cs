@@ -592,7 +592,7 @@ public class GameManager : MonoBehaviour {
                         doubleMove = true;
                         secDouble = false;
                         canClick = true;
-                        nodesFakedDone[nodesFakedDone.Count - 1].OutOnDD();
+                        nodesFakedDone[nodesFakedDone.Count - 1]?.OutOnDD();
                         nodesFakedDone.RemoveAt(nodesFakedDone.Count - 1);
                         Undo();
                         return;

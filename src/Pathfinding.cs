@@ -619,7 +619,7 @@ public class Pathfinding : MonoBehaviour
                     if (dline) {
                         gm.CanClickCont();
                         NodeOn.TriaMoveablesIn(true);
-                        NodeOn.OutOnDD();
+                        if (NodeOn.doubl) NodeOn.OutOnDD();
                     }
                 }
             }           

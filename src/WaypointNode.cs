@@ -388,7 +388,6 @@ public class WaypointNode : MonoBehaviour
 				if(doubl==true){
 
 				ddSign = hextile.GetComponentsInChildren<SpriteRenderer>()[1];
-				manager.nodesFakedDone.Add(this);
 
 				manager.DoubleMPwr();
 
@@ -397,6 +396,11 @@ public class WaypointNode : MonoBehaviour
 				
 				
 				manager.TurnAction(0);
+				// The first move of a double move leaves one entry for undo: this node when it is a
+				// double node, which the arrival uses up, or none for the power.
+				if(manager.secDouble){
+					manager.nodesFakedDone.Add(doubl ? this : null);
+				}
 				
 				manager.EnemMove(hextile.transform);
 

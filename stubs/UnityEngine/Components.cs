@@ -157,7 +157,14 @@ namespace UnityEngine.Events
     {
         readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action call) { listeners.Add(call); }
-        public void Invoke() { foreach (Action a in listeners.ToList()) a(); }
+        public void Invoke()
+        {
+            foreach (Action a in listeners.ToList())
+            {
+                try { a(); }
+                catch (Exception e) { Engine.Error(e); }
+            }
+        }
     }
 }
 

@@ -242,7 +242,7 @@ namespace UnityEngine
         }
 
         /// <summary>As the engine does, an exception in a script is logged and the frame goes on.</summary>
-        static void Error(Exception e)
+        internal static void Error(Exception e)
         {
             Errors.Add(e);
             Print("error: " + e.GetType().Name + ": " + e.Message + " at " + e.StackTrace?.Split('\n')[0].Trim());
