@@ -794,7 +794,8 @@ public class Pathfinding : MonoBehaviour
             ClearTarg();
         }
         else {
-            // Skipped while canMove is set, so the final request from Changet is not scored again.
+            // The final request from Changet, made with canMove set, is not scored again: the piece
+            // takes its step along it.
             if (!canMove) Changet();
             else StartCoroutine(EndPath());
         }
