@@ -32,6 +32,7 @@ public static class Host
         Engine.Reset();
         movers.Clear();
         Engine.SceneBuilder = Scenes.Build;
+        AndroidJavaObject.SystemSettings["accelerometer_rotation"] = 1;
         Engine.LoadScene(scene);
         foreach (GameObject g in Engine.Objects.ToList()) g.SendMessage("OnApplicationFocus", true);
         Run(2);

@@ -12,6 +12,9 @@ public static partial class Scenes
     {
         if (name == "Path2D") Path2D();
         else if (IsLevel(name)) Level(name);
+        else if (name == "HomeHN") HomeHN();
+        else if (name == "Home") Home();
+        else if (name == "Lvls") Lvls();
         else Console.WriteLine("no scene named " + name);
     }
 

@@ -204,7 +204,7 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> exposed = new Dictionary<string, float>();
-        public AudioMixer(params string[] parameters) { foreach (string p in parameters) exposed[p] = 0; }
+        public AudioMixer(params string[] parameters) { name = "AudioMixer"; foreach (string p in parameters) exposed[p] = 0; }
         public bool SetFloat(string name, float value) { if (!exposed.ContainsKey(name)) return false; exposed[name] = value; return true; }
         public bool GetFloat(string name, out float value) { return exposed.TryGetValue(name, out value); }
     }
