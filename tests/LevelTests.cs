@@ -6,12 +6,12 @@ using Xunit;
 /// <summary>The level, played through the level scene as the example host builds it.</summary>
 public class LevelTests
 {
-    static void Do(params string[] commands)
+    internal static void Do(params string[] commands)
     {
         foreach (string c in commands) Host.Command(c.Split(' '));
     }
 
-    static T Get<T>(string name) { return Engine.Find(name).GetComponent<T>(); }
+    internal static T Get<T>(string name) { return Engine.Find(name).GetComponent<T>(); }
     static GameManager Gm { get { return Get<GameManager>("GameManager"); } }
     static Vector3 At(string name) { return Engine.Find(name).transform.position; }
 

@@ -8,12 +8,8 @@ using Xunit;
 /// <summary>The home screens, the level select, the store, the ads and the tutorial panels, through the host's scenes.</summary>
 public class MenuTests
 {
-    static void Do(params string[] commands)
-    {
-        foreach (string c in commands) Host.Command(c.Split(' '));
-    }
-
-    static T Get<T>(string name) { return Engine.Find(name).GetComponent<T>(); }
+    static void Do(params string[] commands) { LevelTests.Do(commands); }
+    static T Get<T>(string name) { return LevelTests.Get<T>(name); }
     static string Text(string name) { return Get<Text>(name).text; }
 
     static float Mixer(string home, string parameter)
