@@ -158,8 +158,8 @@ public static partial class Scenes
             Turn t = tile.AddComponent<Turn>();
             t.Foregr = tile.AddComponent<Image>();
             t.Shadow = Obj("Shadow" + i, Vector3.zero, tile.transform, typeof(RectTransform)).AddComponent<Image>();
-            t.lttr = Label("Letter" + i, tile.transform, "HEXATURN"[i].ToString());
-            t.pri = "HEXATURN"[i].ToString();
+            t.lttr = Label("Letter" + i, tile.transform, "ABCDEFGH"[i].ToString());
+            t.pri = "ABCDEFGH"[i].ToString();
             t.sec = (i + 1).ToString();
             t.facn = t.sacn = i;
             t.hm = home;

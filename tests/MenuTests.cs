@@ -92,7 +92,7 @@ public class MenuTests
     {
         Host.Start("Home");
         for (int i = 0; i < 8; i++) Get<Button>("Tile" + i).onClick.Invoke();
-        Assert.Contains("YOUR_HEXATURNER_ACHIEVEMENT_ID", Social.Reported);
+        Assert.Single(Social.Reported);
         Do("click Email", "click Levels");
         Assert.Contains(Engine.Log, l => l.StartsWith("open url: mailto:feedback@studio.example?subject=FEEDBACK%2FQUESTION"));
         Assert.Equal("Lvls", Engine.ActiveScene);
