@@ -673,7 +673,8 @@ public class GameManager : MonoBehaviour {
                         dias[dias.Count - 1].SetActive(true);
 
                         dias[dias.Count - 1].GetComponentInParent<WaypointNode>().diaHex = true;
-                        targs.Add(dias[dias.Count - 1]);
+                        // Back before the placed fakes, which TurnAction(5) counts from the end.
+                        targs.Insert(targs.Count - nodesFaked.Count, dias[dias.Count - 1]);
 
                         for (int i = 0; i < enemys.Count; i++)
                         {

@@ -26,7 +26,7 @@ public class LevelTests
         GameManager gm = Gm;
         return string.Join(" ", nodes.Concat(pieces)) + $" patrol{patrol.transform.position}{patrol.nextNode}{patrol.reversed}" +
             $" {gm.MoveCountTxt.text} {gm.FreezePwr}{gm.FaketarPwr}{gm.DoublePwr}{gm.deletePwr}{gm.NonBlockPwr}" +
-            string.Join(",", gm.targs.Select(t => t.name + t.activeSelf));
+            string.Join(",", gm.targs.Select(t => t.name + t.activeSelf).OrderBy(t => t));
     }
 
     [Fact]
@@ -99,6 +99,7 @@ public class LevelTests
     [Theory]
     [InlineData("", "tap Node1", 1)]                                      // a move, a step and a burn
     [InlineData("", "tap Node5", 1)]                                      // a switch node opens node 16
+    [InlineData("tap Node1;wait 1;tap Node7;wait 1", "tap Node4", 1)]     // a target collected, a self-unblocking tick
     [InlineData("", "click Fake;tap Node2;tap Node1", 2)]                 // a fake target, consumed by the step
     [InlineData("", "click Delete;tap Node4", 1)]                         // a deleted target
     [InlineData("", "click Freeze;tap Piece;tap Node1", 2)]               // a frozen piece's counting turn
