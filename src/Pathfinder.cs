@@ -4,10 +4,10 @@ using UnityEngine;
 
 /// <summary>
 /// Grid path finder in the X-Y plane between the map corners, one cell a Tilesize. A cell is
-/// blocked where a collider of an object with one of the disallowed tags lies. Queued requests are
-/// served one a frame; the path is the cell centres from the start's cell to the end's, or null.
+/// blocked where a collider of an object with one of the disallowed tags lies. The path is the cell
+/// centres from the start's cell to the end's, or null.
 /// </summary>
-public class Pathfinder : MonoBehaviour
+public class Pathfinder : PathQueue
 {
     public static Pathfinder Instance;
 
@@ -16,26 +16,9 @@ public class Pathfinder : MonoBehaviour
     public float Tilesize = 1;
     public List<string> DisallowedTags = new List<string>();
 
-    readonly List<QueuePath> queue = new List<QueuePath>();
-
     protected virtual void Awake()
     {
         Instance = this;
-    }
-
-    public void InsertInQueue(Vector3 startPos, Vector3 endPos, Action<List<Vector3>> listMethod)
-    {
-        queue.Add(new QueuePath(startPos, endPos, listMethod));
-    }
-
-    void Update()
-    {
-        if (queue.Count > 0)
-        {
-            QueuePath q = queue[0];
-            queue.RemoveAt(0);
-            q.storeRef(FindPath(q.startPos, q.endPos));
-        }
     }
 
     int Columns { get { return Mathf.FloorToInt((MapEndPosition.x - MapStartPosition.x) / Tilesize) + 1; } }
@@ -54,7 +37,7 @@ public class Pathfinder : MonoBehaviour
         return false;
     }
 
-    List<Vector3> FindPath(Vector3 startPos, Vector3 endPos)
+    protected override List<Vector3> FindPath(Vector3 startPos, Vector3 endPos)
     {
         int sx = Mathf.RoundToInt((startPos.x - MapStartPosition.x) / Tilesize), sy = Mathf.RoundToInt((startPos.y - MapStartPosition.y) / Tilesize);
         int ex = Mathf.RoundToInt((endPos.x - MapStartPosition.x) / Tilesize), ey = Mathf.RoundToInt((endPos.y - MapStartPosition.y) / Tilesize);

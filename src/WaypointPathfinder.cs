@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Serves queued path requests over the scene's WaypointNodes, one request a frame. A node is
-/// passed through when it is walkable and nothing stands on it; the end node is always accepted. A
-/// portal's switch node counts as one of its neighbours, and a step onto a node costs 1 plus the
-/// node's cost. The path lists the nodes after the start node up to the end node, then the exact
-/// end position; null when there is none. With portals no distance bounds the cost left, so the
-/// search orders its open nodes by the cost so far alone.
+/// Searches the queued path requests over the scene's WaypointNodes; a request served clears
+/// LastPathFind. A node is passed through when it is walkable and nothing stands on it; the end
+/// node is always accepted. A portal's switch node counts as one of its neighbours, and a step onto
+/// a node costs 1 plus the node's cost. The path lists the nodes after the start node up to the end
+/// node, then the exact end position; null when there is none. With portals no distance bounds the
+/// cost left, so the search orders its open nodes by the cost so far alone.
 /// </summary>
-public class WaypointPathfinder : MonoBehaviour
+public class WaypointPathfinder : PathQueue
 {
     public static WaypointPathfinder Instance;
 
@@ -21,7 +21,6 @@ public class WaypointPathfinder : MonoBehaviour
     public Sprite[] nodeSprts;
     public GameObject nonCounter;
 
-    readonly List<QueuePath> queue = new List<QueuePath>();
     WaypointNode lastStart;
 
     void Awake()
@@ -29,25 +28,9 @@ public class WaypointPathfinder : MonoBehaviour
         Instance = this;
     }
 
-    public void InsertInQueue(Vector3 startPos, Vector3 endPos, Action<List<Vector3>> listMethod)
+    protected override List<Vector3> FindPath(Vector3 startPos, Vector3 endPos)
     {
-        queue.Add(new QueuePath(startPos, endPos, listMethod));
-    }
-
-    void Update()
-    {
-        if (queue.Count > 0)
-        {
-            QueuePath q = queue[0];
-            queue.RemoveAt(0);
-            List<Vector3> path = FindPath(q.startPos, q.endPos);
-            LastPathFind = false;
-            q.storeRef(path);
-        }
-    }
-
-    List<Vector3> FindPath(Vector3 startPos, Vector3 endPos)
-    {
+        LastPathFind = false;
         WaypointNode[] nodes = FindObjectsOfType<WaypointNode>();
         WaypointNode start = Nearest(nodes, startPos);
         WaypointNode end = Nearest(nodes, endPos);
