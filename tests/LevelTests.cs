@@ -15,6 +15,9 @@ public class LevelTests
     static GameManager Gm { get { return Get<GameManager>("GameManager"); } }
     static Vector3 At(string name) { return Engine.Find(name).transform.position; }
 
+    /// <summary>Five moves that collect both targets of the board, each given the time a turn takes.</summary>
+    static readonly string[] Win = { "tap Node1", "wait 1", "tap Node7", "wait 1", "tap Node4", "wait 1", "tap Node8", "wait 1", "tap Node19", "wait 6" };
+
     /// <summary>Everything a turn can change on the board, as text.</summary>
     static string Board()
     {
@@ -59,9 +62,9 @@ public class LevelTests
     public void CollectingEveryTargetWithinParSavesTwoShowsTheAdAndLoadsTheNextLevel()
     {
         Host.Start("1.2");
-        Do("tap Node1", "wait 1", "tap Node7", "wait 1", "tap Node4", "wait 1");
+        Do(Win.Take(6).ToArray());
         Assert.Equal(new[] { "Target19" }, Gm.targs.Select(t => t.name));
-        Do("tap Node8", "wait 1", "tap Node19", "wait 6");
+        Do(Win.Skip(6).ToArray());
         Assert.Equal(2, PlayerPrefs.GetInt("1.2"));
         Assert.Contains("ads: interstitial shown", Engine.Log);
         Assert.Equal("1.3", Engine.ActiveScene);
@@ -74,7 +77,8 @@ public class LevelTests
         PlayerPrefs.SetInt("rmvd", 1);
         Engine.LoadScene("3.19");
         Gm.minMoveNum = 4;
-        Do("wait 1", "tap Node1", "wait 1", "tap Node7", "wait 1", "tap Node4", "wait 1", "tap Node8", "wait 1", "tap Node19", "wait 6");
+        Do("wait 1");
+        Do(Win);
         Assert.Equal(1, PlayerPrefs.GetInt("3.19"));
         Assert.DoesNotContain("ads: interstitial shown", Engine.Log);
         Assert.Equal("Lvls", Engine.ActiveScene);

@@ -221,7 +221,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetParent(Transform p) { parent = p; }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
@@ -253,7 +252,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
         public Vector2 offsetMin;
         public Vector2 offsetMax;
-        public Vector2 sizeDelta;
     }
 
     public class YieldInstruction { }

@@ -28,7 +28,7 @@ namespace UnityEngine
         public static IEnumerable<KeyValuePair<string, int>> All { get { return values; } }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer, LinuxPlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
     public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, Turkish }
     public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
@@ -60,7 +60,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None, Escape }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended, Canceled }
 
     public struct Touch
     {
