@@ -3,7 +3,8 @@
 //   node 0: the piece;  4 and 19: the targets;  15: a second, greyed piece (a doubler);
 //   1: self-unblocking;  3 and 13: a portal pair;  5: a switch that opens 16 (blocked);
 //   6: a double node;  10-11-12: the patrol enemy's path.
-// "1.1" adds the tutorial panel with Escape; "1.19" has its piece search over a Pathfinder grid;
+// "1.1" adds the tutorial panel with Escape; "1.19" stands its nodes on a square grid (x = column,
+// y = row) and has its piece search over a Pathfinder grid of those cells;
 // "2.19" has the parenter set to put the two hexblocks under nodes 16 and 17.
 using System;
 using System.Collections.Generic;
@@ -84,7 +85,7 @@ public static partial class Scenes
         var nodes = new List<WaypointNode>();
         for (int q = 0; q < 4; q++)
             for (int row = 0; row < 5; row++)
-                nodes.Add(Node(q * 5 + row, new Vector3(0.866f * q, row + 0.5f * (q % 2), 0), gm));
+                nodes.Add(Node(q * 5 + row, name == "1.19" ? new Vector3(q, row, 0) : new Vector3(0.866f * q, row + 0.5f * (q % 2), 0), gm));
         Link(nodes);
         nodes[1].selfUnblocker = true;
         Sprite("Counter1", nodes[1].position, nodes[1].transform.GetChild(0));
@@ -119,9 +120,8 @@ public static partial class Scenes
         {
             piece.PathType = PathfinderType.GridBased;
             var grid = Obj("Pathfinder", Vector3.zero).AddComponent<Pathfinder>();
-            grid.MapStartPosition = new Vector2(-1, -1);
-            grid.MapEndPosition = new Vector2(4, 6);
-            grid.Tilesize = 0.5f;
+            grid.MapStartPosition = new Vector2(0, 0);
+            grid.MapEndPosition = new Vector2(3, 4);
             grid.DisallowedTags.Add("PatrolAI");
         }
 

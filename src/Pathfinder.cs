@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Grid path finder in the X-Y plane between the map corners, one cell a Tilesize. A cell is
 /// blocked where a collider of an object with one of the disallowed tags lies. The path is the cell
-/// centres from the start's cell to the end's, or null.
+/// centres after the start's cell up to the end's, then the exact end position, as the waypoint
+/// path finder gives it; null when there is none.
 /// </summary>
 public class Pathfinder : PathQueue
 {
@@ -61,7 +62,8 @@ public class Pathfinder : PathQueue
             if (bx == ex && by == ey)
             {
                 var path = new List<Vector3>();
-                for (int c = best; c != -1; c = from[c % w, c / w]) path.Insert(0, Centre(c % w, c / w));
+                for (int c = best; from[c % w, c / w] != -1; c = from[c % w, c / w]) path.Insert(0, Centre(c % w, c / w));
+                path.Add(endPos);
                 return path;
             }
             closed[bx, by] = true;

@@ -459,8 +459,10 @@ public class Pathfinding : MonoBehaviour
                     NodeOn.OutEnColor();
                     NodeOn.TriaMoveablesOut(false);
                     // Stops OnTriggerEnter on the restored waypoint from starting a new turn.
-                    // OnTriggerEnter clears the flag itself.
-                    UndoOut = true;
+                    // OnTriggerEnter clears the flag itself. A piece that stays on its node gets
+                    // no trigger, so that node is marked again here.
+                    if (tr.position != positions[0]) UndoOut = true;
+                    else NodeOn.OnEnColor();
                     tr.position = positions[0];
 
                     // Repeated undos within 0.1 s schedule only one refresh of the moveable tiles.
@@ -762,7 +764,7 @@ public class Pathfinding : MonoBehaviour
             {
                 if (targets.Count > 1)
                 {                    
-                    targets.RemoveAt(targnum);
+                    targets.RemoveAt(n);
                     TargetInitialize();
                 }
                 else {

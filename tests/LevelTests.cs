@@ -113,6 +113,7 @@ public class LevelTests
     [InlineData("", "click NonBlock;tap Node5;tap Node5", 2)]             // a non-blocking node passes the turn
     [InlineData("", "click Extra0;tap Node1;tap Node2", 1)]               // an extra double move
     [InlineData("", "tap Piece2;tap Node11", 2)]                          // the switch to the doubler, its two steps
+    [InlineData("tap Node1;wait 1;tap Node7;wait 1", "tap Node2", 1)]     // a step back to the node the turn began on
     public void UndoRevertsOneWholeTurn(string setup, string turn, int undos)
     {
         Host.Start("1.2");
@@ -166,6 +167,15 @@ public class LevelTests
         Assert.Equal(15, Gm.turnsActs.Last());
         Assert.True(Get<Pathfinding>("Piece").dline);
         Do("tap Node2", "wait 1");
+        Assert.Equal(At("Node2"), At("Piece"));
+    }
+
+    [Fact]
+    public void TargetOutOfReachIsDroppedAndThePieceHeadsForTheOneInReach()
+    {
+        Host.Start("1.2");
+        Do("click Fake", "tap Node18", "click Extra2", "tap Node14", "tap Node1", "wait 1");
+        Assert.Equal(new[] { "Target4", "Fake2", "Fake2(Clone)" }, Get<Pathfinding>("Piece").targets.Select(t => t.name));
         Assert.Equal(At("Node2"), At("Piece"));
     }
 
@@ -248,7 +258,8 @@ public class LevelTests
         Do("tap Node1", "wait 1");
         Pathfinding piece = Get<Pathfinding>("Piece");
         Assert.Equal(PathfinderType.GridBased, piece.PathType);
-        Assert.All(piece.Path, p => Assert.Equal(0, (p.x + 1) * 2 % 1, 3));
-        Assert.Equal(At("Node1"), At("Piece"));
+        Assert.Equal(At("Node2"), At("Piece"));
+        Assert.Equal(new[] { At("Node3"), At("Node4"), At("Target4") }, piece.Path);
+        Assert.False(Get<WaypointNode>("Node1").walkable);
     }
 }
