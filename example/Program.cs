@@ -33,6 +33,8 @@ public static class Host
         movers.Clear();
         Engine.SceneBuilder = Scenes.Build;
         AndroidJavaObject.SystemSettings["accelerometer_rotation"] = 1;
+        // A run that starts at the iOS home is the iOS build; every other start is Android.
+        Application.platform = scene == "Home" ? RuntimePlatform.IPhonePlayer : RuntimePlatform.Android;
         Engine.LoadScene(scene);
         foreach (GameObject g in Engine.Objects.ToList()) g.SendMessage("OnApplicationFocus", true);
         Run(2);

@@ -198,6 +198,7 @@ public static partial class Scenes
         mm.Lvlcircle = new Sprite("circle");
         mm.checkPanel = Panel("CheckPanel", canvas.transform, "", "", "");
         mm.checkTxt = mm.checkPanel.txt;
+        mm.checkPanel.txt = null; // MainMan writes the check text in each language itself
         mm.checkPanel.gameObject.SetActive(false);
         Btn("CheckYes", mm.checkPanel.transform, mm.LoadCheckedScene);
         Btn("CheckNo", mm.checkPanel.transform, () => { mm.checkPanel.OutFade(); mm.CloseCheck(); });

@@ -1,6 +1,7 @@
 // Stand-in for the app store's billing service (UnityEngine.Purchasing). It initialises with the
-// products added and lists them; every purchase answers unpaid (OnPurchaseFailed). A paid purchase
-// is made only by test code, through its own IStoreController and PurchaseEventArgs.
+// products added and lists them; every purchase answers unpaid (OnPurchaseFailed), and the iOS
+// restore restores nothing, since nothing was paid. A paid purchase is made only by test code,
+// through its own IStoreController and PurchaseEventArgs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +73,7 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        class Store : IStoreController, IExtensionProvider
+        class Store : IStoreController, IExtensionProvider, IAppleExtensions
         {
             public IStoreListener listener;
             public ProductCollection products { get; set; }
@@ -83,7 +84,13 @@ namespace UnityEngine.Purchasing
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
 
-            public T GetExtension<T>() where T : IStoreExtension { return default(T); }
+            public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
+
+            public void RestoreTransactions(Action<bool> callback)
+            {
+                Engine.Print("store: restore of purchases, none paid");
+                callback(true);
+            }
         }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)

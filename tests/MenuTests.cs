@@ -130,6 +130,10 @@ public class MenuTests
         Do("click Pack4", "click CheckNo");
         Assert.StartsWith("We recommend you to complete first 10 levels of package 3.", Text("CheckPanelText"));
         Assert.Equal("Lvls", Engine.ActiveScene);
+        PlayerPrefs.SetInt("LangState", 3);
+        Engine.LoadScene("Lvls");
+        Do("wait 1", "click Pack2");
+        Assert.StartsWith("我们建议您先完成第1章的前10个关卡。", Text("CheckPanelText"));
     }
 
     [Fact]
@@ -190,6 +194,10 @@ public class MenuTests
         Assert.Equal("purchase failed", Text("ResultText"));
         Do("click Restore");
         Assert.Contains(Engine.Log, l => l.StartsWith("RestorePurchases FAIL. Not supported"));
+        NoStore();
+        Host.Start("Home");
+        Do("click Levels", "wait 2", "click Restore");
+        Assert.Contains(Engine.Log, l => l.StartsWith("RestorePurchases continuing: True"));
         Assert.Equal(0, PlayerPrefs.GetInt("rmvd"));
         var iap = Get<IAPManager>("IAPManager");
         var paid = new PaidStore { listener = iap };
