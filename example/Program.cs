@@ -71,7 +71,7 @@ public static class Host
         switch (w[0])
         {
             case "tap":
-                if ((g = Named(w[1])) != null) { Engine.Tap(g); Run(2); }
+                if ((g = Named(w[1])) != null) { Engine.Tap(g); Run(w.Length > 2 ? F(w[2]) : 2); }
                 break;
             case "click":
                 if ((g = Named(w[1])) != null)
@@ -80,7 +80,7 @@ public static class Host
                     // A button inside another button's panel is pressable only while that one is.
                     if (b != null && g.activeInHierarchy && Pressable(g.transform)) b.onClick.Invoke();
                     else Console.WriteLine(w[1] + " cannot be pressed");
-                    Run(2);
+                    Run(w.Length > 2 ? F(w[2]) : 2);
                 }
                 break;
             case "key":
@@ -98,6 +98,7 @@ public static class Host
                 if ((g = Named(w[1])) != null)
                 {
                     Pathfinding2D p = g.GetComponent<Pathfinding2D>();
+                    if (p == null) { Console.WriteLine(w[1] + " has no Pathfinding2D"); break; }
                     var target = new Vector3(F(w[2]), F(w[3]), 0);
                     if (p.JS) p.FindJSPath(new[] { g.transform.position, target });
                     else p.FindPath(g.transform.position, target);
@@ -126,7 +127,7 @@ public static class Host
         Transform t = g.transform;
         var lines = new List<string>
         {
-            string.Format("{0}: active {1}, position {2}, rotation {3}, scale {4}", g.name, g.activeInHierarchy, t.position, t.rotation, t.localScale)
+            string.Format("{0}: active {1}, parent {2}, position {3}, rotation {4}, scale {5}", g.name, g.activeInHierarchy, t.parent ? t.parent.name : "none", t.position, t.rotation, t.localScale)
         };
         foreach (Component c in g.GetComponents<Component>())
         {

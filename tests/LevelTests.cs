@@ -33,11 +33,11 @@ public class LevelTests
     }
 
     [Fact]
-    public void StartMarksTargetsRanksThePatrolAndHighlightsTheMoves()
+    public void StartMarksTargetsGivesThePatrolItsManagerAndHighlightsTheMoves()
     {
         Host.Start("1.2");
         Assert.True(Get<WaypointNode>("Node4").diaHex);
-        Assert.Equal(0, Get<patrolAI>("Patrol").AIRank);
+        Assert.Same(Gm, Get<patrolAI>("Patrol").gmm);
         Assert.Equal("0/5", Gm.MoveCountTxt.text);
         Assert.Equal("highlighted", Get<SpriteRenderer>("Hex1").sprite.name);
     }

@@ -30,7 +30,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
     public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, Turkish }
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { AutoRotation }
 
     public static class Application
     {
@@ -59,7 +59,7 @@ namespace UnityEngine
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
     public enum TouchPhase { Began, Ended, Canceled }
 
     public struct Touch
@@ -106,7 +106,6 @@ namespace UnityEngine
         class Achievement : SocialPlatforms.IAchievement
         {
             public string id { get; set; }
-            public double percentCompleted { get; set; }
         }
 
         static LocalUser user = new LocalUser();
@@ -117,7 +116,7 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (!reported.Any(a => a.id == achievementID)) reported.Add(new Achievement { id = achievementID, percentCompleted = progress });
+            if (!reported.Any(a => a.id == achievementID)) reported.Add(new Achievement { id = achievementID });
             Engine.Print("achievement reported: " + achievementID);
             callback(user.authenticated);
         }
@@ -138,7 +137,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IAchievement
     {
         string id { get; }
-        double percentCompleted { get; }
     }
 }
 
@@ -164,7 +162,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
