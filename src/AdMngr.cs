@@ -92,6 +92,12 @@ public class AdMngr : MonoBehaviour {
 		this.interstitial.LoadAd(this.CreateAdRequest());
 	}
 
+	void OnDestroy(){
+		if (this.interstitial != null) {
+			this.interstitial.Destroy();
+		}
+	}
+
 	public void ShowInterstitial(){
 
 		if (this.interstitial.IsLoaded()) {

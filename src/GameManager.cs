@@ -1316,7 +1316,7 @@ public class GameManager : MonoBehaviour {
         }
         else
         {
-            Adm.ShowInterstitial();
+            mc.LoadingLvl();
         }
 
     }

@@ -160,6 +160,7 @@ public class HomeMan : MonoBehaviour
                 {
                     GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
                     Social.LoadAchievements(ProcessLoadedAchievements);
+                    CompPCheck();
                 }
             });
         }

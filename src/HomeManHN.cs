@@ -295,13 +295,13 @@ public class HomeManHN : MonoBehaviour
 	{
 		if(mmuted)
 		{
-			StopAllCoroutines();
-			StartCoroutine(fadeIn());
+			StopCoroutine("fadeOut");
+			StartCoroutine("fadeIn");
 		}
 		else
 		{
-			StopAllCoroutines();
-			StartCoroutine(fadeOut());
+			StopCoroutine("fadeIn");
+			StartCoroutine("fadeOut");
 		}
 
 	}
@@ -429,10 +429,13 @@ public class HomeManHN : MonoBehaviour
 	{
 		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-			AndroidJavaClass settingSystem = new AndroidJavaClass("android.provider.Settings$System");
-			int result = settingSystem.CallStatic<int>("getInt", currentActivity.Call<AndroidJavaObject>("getContentResolver"),"accelerometer_rotation");
+			using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaClass settingSystem = new AndroidJavaClass("android.provider.Settings$System"))
+			using (AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver"))
+			{
+			int result = settingSystem.CallStatic<int>("getInt", contentResolver,"accelerometer_rotation");
 			return result == 1;
+			}
 		}
 	}
 

@@ -536,7 +536,7 @@ public class Pathfinding : MonoBehaviour
         {
             if (!targets[i].activeSelf)
             {
-                targets.RemoveAt(i);
+                targets.RemoveAt(i--);
                 if (positions.Count > 1) lookedf = true;
             }
         } 

@@ -46,6 +46,7 @@ public class Turn : MonoBehaviour {
         if (!turning)
         {
             turning = true;
+            StopAllCoroutines();
             StartCoroutine(Turnn());
             // StartCoroutine runs Turnn up to its first yield, so turned is already toggled here.
             // facn is sent for a flip to sec, and sacn for a flip back to pri.

@@ -37,9 +37,6 @@ public class Tutos : MonoBehaviour
                 {
                     delay = 0.3f;
                     StartCoroutine(FadeIn());
-                    // Returning here skips the language setup, so end panels keep their default
-                    // text.
-                    return;
                 }
                 else
                 {

@@ -128,8 +128,8 @@ public class WaypointNode : MonoBehaviour
     }
     
     public void OnAIColor(){
-		StopCoroutine(ColorT());
-		StopCoroutine(ColorNT());
+		StopCoroutine("ColorT");
+		StopCoroutine("ColorNT");
 		if(onAI){SecEnemd=true;}
 		onAI=true;
 		onEnem=true;
@@ -218,9 +218,9 @@ public class WaypointNode : MonoBehaviour
 
 		if(walkable){
 			
-			StopCoroutine(ColorNT());
+			StopCoroutine("ColorNT");
 			if(smooth){
-			StartCoroutine(ColorT());
+			StartCoroutine("ColorT");
 			}else{
 			if(nonBlock==false && unblocking==false){
 				hextileSpr.color = new Color32(224,225, 225, 255);
@@ -249,9 +249,9 @@ public class WaypointNode : MonoBehaviour
 
 		if(walkable==true && onEnem ==false){
 			if(selected==false){
-			StopCoroutine(ColorT());
+			StopCoroutine("ColorT");
 			if(smth){
-			StartCoroutine(ColorNT());
+			StartCoroutine("ColorNT");
 			}else{
 				if(nonBlock==false){
 					hextileSpr.color = new Color32(231,232, 232, 255);

@@ -33,7 +33,7 @@ public class parenter : MonoBehaviour {
 
         for(int i =0;i<hexs.Length;i++)
         {
-            for (int k = 0; k < wids.Length; k++)
+            for (int k = 0; k < wns.Length; k++)
             {
                 if(hids[i] == wids[k])
                 {

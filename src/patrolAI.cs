@@ -91,6 +91,7 @@ public class patrolAI : MonoBehaviour {
                     else { nextNode--; }
                     nextNodes.Add(nextNode);
                     reverseds.Add(reversed);
+                    doubling = false;
                     return;
                 }
             }
@@ -117,6 +118,7 @@ public class patrolAI : MonoBehaviour {
                     else { nextNode--; }
                     nextNodes.Add(nextNode);
                     reverseds.Add(reversed);
+                    doubling = false;
                     return;
                 }
             }
@@ -146,6 +148,7 @@ public class patrolAI : MonoBehaviour {
                     else { nextNode--; }
                     nextNodes.Add(nextNode);
                     reverseds.Add(reversed);
+                    doubling = false;
                     return;
                 }
             }
@@ -170,6 +173,7 @@ public class patrolAI : MonoBehaviour {
                     else { nextNode--; }
                     nextNodes.Add(nextNode);
                     reverseds.Add(reversed);
+                    doubling = false;
                     return;
                 }
             }
@@ -257,6 +261,7 @@ public class patrolAI : MonoBehaviour {
 
                 nextNodes.Add(nextNode);
                 reverseds.Add(reversed);
+                doubling = false;
 
                 yield break;
             }

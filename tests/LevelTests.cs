@@ -68,6 +68,10 @@ public class LevelTests
         Assert.Equal(2, PlayerPrefs.GetInt("1.2"));
         Assert.Contains("ads: interstitial shown", Engine.Log);
         Assert.Equal("1.3", Engine.ActiveScene);
+        Host.Start("1.2");
+        Gm.Adm = null;
+        Do(Win);
+        Assert.Equal("1.3", Engine.ActiveScene);
     }
 
     [Fact]
@@ -177,6 +181,12 @@ public class LevelTests
         Do("click Fake", "tap Node18", "click Extra2", "tap Node14", "tap Node1", "wait 1");
         Assert.Equal(new[] { "Target4", "Fake2", "Fake2(Clone)" }, Get<Pathfinding>("Piece").targets.Select(t => t.name));
         Assert.Equal(At("Node2"), At("Piece"));
+        Host.Start("1.2");
+        Engine.Find("Target4").SetActive(false);
+        Engine.Find("Target19").SetActive(false);
+        Gm.EnemPathCheck();
+        Do("wait 1");
+        Assert.Empty(Get<Pathfinding>("Piece").targets);
     }
 
     [Fact]
@@ -214,6 +224,26 @@ public class LevelTests
         Assert.Equal(At("Hex10"), At("Patrol"));
         Do("click Undo", "wait 1");
         Assert.Equal(At("Hex11"), At("Patrol"));
+        WaypointNode entered = Get<WaypointNode>("Node14");
+        entered.TriaNextMoves(true);
+        Do("wait 0.1");
+        entered.OnAIColor();
+        Do("wait 1");
+        Assert.Equal(new Color32(251, 252, 252, 255), (Color32)Get<SpriteRenderer>("Hex14").color);
+    }
+
+    [Fact]
+    public void DoublerPatrolTakesTwoStepsAgainAfterAStuckSecondStep()
+    {
+        Host.Start("1.2");
+        Get<patrolAI>("Patrol").doubler = true;
+        Get<WaypointNode>("Node10").walkable = Get<WaypointNode>("Node12").walkable = false;
+        Do("tap Node1", "wait 1");
+        Assert.Equal(At("Hex11"), At("Patrol"));
+        Get<WaypointNode>("Node10").walkable = Get<WaypointNode>("Node12").walkable = true;
+        Do("tap Node7", "wait 1");
+        Assert.Equal(At("Hex11"), At("Patrol"));
+        Assert.False(Get<WaypointNode>("Node10").onAI);
     }
 
     [Fact]
@@ -246,6 +276,10 @@ public class LevelTests
         Host.Start("2.19");
         Assert.Contains("ms (30 fps)", Engine.GuiLabels[Get<fps>("FPS")]);
         Assert.Same(Engine.Find("Node16").transform, Engine.Find("Hexblock16").transform.parent);
+        Get<parenter>("Parenter").wids = new[] { 0, 0, 17 };
+        Engine.Frame();
+        Assert.Same(Engine.Find("Node17").transform, Engine.Find("Hexblock17").transform.parent);
+        Assert.Empty(Engine.Errors);
         Do("tap Hexblock17");
         Assert.False(Engine.Find("Hexblock17").activeSelf);
         Assert.Null(Engine.Find("Fader"));

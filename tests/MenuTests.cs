@@ -93,6 +93,8 @@ public class MenuTests
         Host.Start("Home");
         for (int i = 0; i < 8; i++) Get<Button>("Tile" + i).onClick.Invoke();
         Assert.Single(Social.Reported);
+        Do("wait 2");
+        Assert.Equal("A", Text("Letter0"));
         Do("click Email", "click Levels");
         Assert.Contains(Engine.Log, l => l.StartsWith("open url: mailto:feedback@studio.example?subject=FEEDBACK%2FQUESTION"));
         Assert.Equal("Lvls", Engine.ActiveScene);
@@ -225,5 +227,11 @@ public class MenuTests
         Engine.Find("TutoEscape").GetComponent<Escape>().tts.MainM();
         Engine.Run(1);
         Assert.Equal("Lvls", Engine.ActiveScene);
+        PlayerPrefs.SetInt("From", 1);
+        PlayerPrefs.SetInt("LangState", 3);
+        Engine.LoadScene("1.1");
+        Get<Tutos>("Tuto").end = true;
+        Engine.Run(1);
+        Assert.Equal("把棋子移到目标上。", Text("TutoText"));
     }
 }

@@ -166,6 +166,7 @@ namespace UnityEngine
             {
                 obj.destroyed = true;
                 var c = (Component)obj;
+                if (c is MonoBehaviour b) Call(b, "OnDestroy", null);
                 c.gameObject.components.Remove(c);
                 StopCoroutines(null, k => k.owner == obj);
                 invokes.RemoveAll(i => i.owner == obj);
