@@ -63,8 +63,6 @@ public class GameManager : MonoBehaviour {
     public int DoublePwr;
     public int deletePwr;
     public int NonBlockPwr;
-    int enCont; //enemiesCount
-    int en;     //enemies
     int eu;     //extra powers to undo
 
     public MainCam mc;
@@ -75,7 +73,6 @@ public class GameManager : MonoBehaviour {
     public AudioSource EnSfx;
     public Animation DiaAnim;
 
-    int mNum;
 
     void Start()
     {

@@ -45,7 +45,6 @@ public class Pathfinding : MonoBehaviour
     public bool freezed;
     public UnityEngine.SpriteRenderer sr;
     private Transform tr;
-    private Vector3 tpos;
     private bool lookedf;
     private bool collied;
     private bool UndoOut;

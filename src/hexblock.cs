@@ -2,9 +2,6 @@ using UnityEngine;
 
 public class hexblock : MonoBehaviour {
 
-    GameObject cc;
-    WaypointNode wn;
-
     public int awwd;
 
     /// <summary>

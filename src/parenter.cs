@@ -27,7 +27,6 @@ public class parenter : MonoBehaviour {
         // wins.
         for (int i = 0; i < wns.Length; i++)
         {
-            wns[i].GetComponent<WaypointNode>();
             wids[i] = wns[i].ID;
         }
 

@@ -26,11 +26,9 @@ public class patrolAI : MonoBehaviour {
     float startingRotation;
 
     GameObject sr;
-    float zz;
     Quaternion targetRotation;
 
     bool doubling;
-    bool sided;
 
     BoxCollider bc;
 
