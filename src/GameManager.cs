@@ -294,8 +294,7 @@ public class GameManager : MonoBehaviour {
         }
         else if(t == 11)
         {
-            int temp = enemys[0].targRemNum;
-            dias.Add(targs[temp]);
+            dias.Add(targs[enemys[0].targRemNum]);
         }
         else if(t == 12)
         {
@@ -935,18 +934,18 @@ public class GameManager : MonoBehaviour {
 
     public void FakeTar(WaypointNode pos)
     {
-        int temp = faketargs.Count - 1;
-        faketargs[temp].gameObject.transform.position = pos.position;
-        faketargs[temp].gameObject.SetActive(true);
+        int last = faketargs.Count - 1;
+        faketargs[last].gameObject.transform.position = pos.position;
+        faketargs[last].gameObject.SetActive(true);
         nodesFaked.Add(pos);
-        targs.Add(faketargs[temp]);
+        targs.Add(faketargs[last]);
 
         for (int i = 0; i < enemys.Count; i++)
         {
-            enemys[i].targets.Add(faketargs[temp]);
+            enemys[i].targets.Add(faketargs[last]);
         }
         canFake = false;
-        faketargs.RemoveAt(temp);
+        faketargs.RemoveAt(last);
         FaketarPwr--;
         if (FaketarPwr <= 1)
         {
@@ -1154,7 +1153,6 @@ public class GameManager : MonoBehaviour {
         if (eu == 0)
         {
             DoublePwr--;
-            int temp = DoublePwr;
             if (turnsActs.Count >= 1)
             {
                 if (turnsActs[turnsActs.Count - 1] == 6)
@@ -1167,18 +1165,18 @@ public class GameManager : MonoBehaviour {
                     secDouble = true;
                 }
             }
-            if (temp == 1)
+            if (DoublePwr == 1)
             {
                 DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
             }
-            else if (temp == 0)
+            else if (DoublePwr == 0)
             {
                 DoubleMbutton.GetComponentInChildren<Text>().text = string.Empty;
                 DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(187, 185, 184, 255);
             }
             else
             {
-                DoubleMbutton.GetComponentInChildren<Text>().text = temp.ToString();
+                DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
             }
         }
         else if (eu == 1)

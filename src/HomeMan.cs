@@ -50,7 +50,7 @@ public class HomeMan : MonoBehaviour
         {
             if (!GameObject.Find("bgs(Clone)"))//check for if bg music is loaded
             {
-                GameObject bgmr = Instantiate(bgmPrefab, transform.position, transform.rotation) as GameObject;//create bg music
+                GameObject bgmr = Instantiate(bgmPrefab, transform.position, transform.rotation);//create bg music
                 bgm = bgmr.GetComponent<AudioSource>();
             }
             else
@@ -322,7 +322,7 @@ public class HomeMan : MonoBehaviour
         {
             for (int i = 0; i < a; i++)
             {
-                txts[i].text = "" + strgsTr[i];
+                txts[i].text = strgsTr[i];
             }
 
         }
@@ -330,14 +330,14 @@ public class HomeMan : MonoBehaviour
         {
             for (int i = 0; i < a; i++)
             {
-                txts[i].text = "" + strgsEng[i];
+                txts[i].text = strgsEng[i];
             }
         }
         else if (lang == 3)
         {
             for (int i = 0; i < a; i++)
             {
-                txts[i].text = "" + strgsCn[i];
+                txts[i].text = strgsCn[i];
             }
         }
     }
@@ -359,7 +359,7 @@ public class HomeMan : MonoBehaviour
         mmuted = false;
         if (!GameObject.Find("bgs(Clone)"))//find if current music is playing
         {
-            GameObject bgmr = Instantiate(bgmPrefab, transform.position, transform.rotation) as GameObject;
+            GameObject bgmr = Instantiate(bgmPrefab, transform.position, transform.rotation);
             bgm = bgmr.GetComponent<AudioSource>();
         }
         else

@@ -43,9 +43,9 @@ public class HomeManHN : MonoBehaviour
 		else Invoke("StartTitle",1.4f);
 		PlayerPrefs.SetInt("From",0);
 		
-		mmuted = ml>=-3 ? false : true;
-		master.SetFloat("Music",(float)ml);
-		master.SetFloat("sfxs",(float)ssfx);
+		mmuted = ml < -3;
+		master.SetFloat("Music",ml);
+		master.SetFloat("sfxs",ssfx);
 
 		if(!mmuted)
 		{
@@ -285,7 +285,7 @@ public class HomeManHN : MonoBehaviour
 	public void SfxOnf()
 	{
 		ssfx = ssfx==0 ? -80:0;
-		master.SetFloat("sfxs",(float)ssfx);
+		master.SetFloat("sfxs",ssfx);
 		PlayerPrefs.SetInt("sfx",ssfx);
 		if(ssfx==0)sfxImage.color = new Color32(105,105,105,255);
 		else sfxImage.color = new Color32(219,218,215,255);
@@ -381,21 +381,21 @@ public class HomeManHN : MonoBehaviour
 		{
 			for(int i = 0; i<tlength; i++)
 			{
-				txts[i].text = strgsTr[i].ToString();
+				txts[i].text = strgsTr[i];
 			}
 		}
 		else if(lang == 2)
 		{
 			for(int i = 0; i<tlength; i++)
 			{
-				txts[i].text = strgsEng[i].ToString();
+				txts[i].text = strgsEng[i];
 			}
 		}
 		else if(lang == 3)
 		{
 			for(int i = 0; i<tlength; i++)
 			{
-				txts[i].text = strgsCn[i].ToString();
+				txts[i].text = strgsCn[i];
 			}
 		}
 	}

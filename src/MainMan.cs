@@ -115,14 +115,14 @@ public class MainMan : MonoBehaviour
         {
             for (int i = 0; i < sz; i++)
             {
-                txts[i].text = "" + strgsTr[i];
+                txts[i].text = strgsTr[i];
             }
         }
         if (lang == 3)
         {
             for (int i = 0; i < sz; i++)
             {
-                txts[i].text = "" + strgsCn[i];
+                txts[i].text = strgsCn[i];
             }
         }
     }

@@ -111,7 +111,7 @@ public class Pathfinding : MonoBehaviour
                             // The arguments are (dx, dy), so 0 degrees is screen-up and the angle
                             // grows clockwise. A swipe of dx = 100, dy = 100 gives 45, which is
                             // SwipeNeigbrs[1]. Straight down gives ±180, which is index 3.
-                            angle = Mathf.Atan2(lp.x - fp.x, lp.y - fp.y) * 180 / Mathf.PI;
+                            angle = Mathf.Atan2(lp.x - fp.x, lp.y - fp.y) * Mathf.Rad2Deg;
                             print(angle);
                             if (angle > -30 && angle < 30)
                             {
@@ -188,7 +188,7 @@ public class Pathfinding : MonoBehaviour
         {
             freezed = false;
             gm.TurnAction(3);
-            gameObject.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+            gameObject.GetComponent<BoxCollider>().center = Vector3.zero;
             gm.enemsFreezed.Add(this);
             TargetInitialize();
         }
@@ -210,7 +210,7 @@ public class Pathfinding : MonoBehaviour
         {
             freezeTurn = 0;
             freezed = false;
-            gameObject.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+            gameObject.GetComponent<BoxCollider>().center = Vector3.zero;
         }
 
         else if (freezeTurn == 0)
@@ -708,7 +708,7 @@ public class Pathfinding : MonoBehaviour
             dline = false;
             justUnFreezed = true;
             sr.sprite = sprites[1];
-            gameObject.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+            gameObject.GetComponent<BoxCollider>().center = Vector3.zero;
             NodeOn.TriaMoveablesOut(true);
         }        
     }

@@ -57,7 +57,7 @@ public class Turn : MonoBehaviour {
 
    IEnumerator Turnn()
     {
-        turned = turned ? false : true;
+        turned = !turned;
         
         float t = 0;
 
@@ -80,7 +80,7 @@ public class Turn : MonoBehaviour {
             else
             {
                 lttr.color = new Color32(200, 197, 193, 255);
-                lttr.text = sec.ToString();
+                lttr.text = sec;
             }
         }
         else
@@ -91,7 +91,7 @@ public class Turn : MonoBehaviour {
             else
             {
                 lttr.color = new Color32(99, 99, 99, 255);
-                lttr.text = pri.ToString();
+                lttr.text = pri;
             }
 
 

@@ -67,14 +67,14 @@ public class Tutos : MonoBehaviour
         {
             if (txt != null)
             {
-                txt.text = strgTr.ToString();
+                txt.text = strgTr;
             }
         }
         else if (lnng == 3)
         {
             if (txt != null)
             {
-                txt.text = strgCn.ToString();
+                txt.text = strgCn;
             }
         }
     }

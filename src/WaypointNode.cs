@@ -185,7 +185,7 @@ public class WaypointNode : MonoBehaviour
 			
 				if(neighbors[i].walkable==true){
 
-				neigbrAngle=Mathf.Atan2(neighbors[i].position.x-position.x, neighbors[i].position.y-position.y)*57.29578f;
+				neigbrAngle=Mathf.Atan2(neighbors[i].position.x-position.x, neighbors[i].position.y-position.y)*Mathf.Rad2Deg;
 				if(neigbrAngle > -30 && neigbrAngle < 30){SwipeNeigbrs[0]=i;}
 				else if(neigbrAngle > 30 && neigbrAngle < 90){SwipeNeigbrs[1]=i;}
 				else if(neigbrAngle < -30 && neigbrAngle > -90){SwipeNeigbrs[2]=i;}
@@ -349,7 +349,7 @@ public class WaypointNode : MonoBehaviour
 						if(baseTile==null){baseTile=gameObject.transform.GetChild(1);}
 						baseTile.gameObject.GetComponent<SpriteRenderer>().color = new Color32(251, 252, 252, 255);
 						
-						GameObject vw = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.Euler (0.0f, 0f, 0.0f)) as GameObject;
+						GameObject vw = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.identity);
 						sUnCounterSpr=vw.GetComponent<SpriteRenderer>();
 
 						manager.nodesSelfUnlcked.Add(this);
@@ -555,7 +555,7 @@ public class WaypointNode : MonoBehaviour
 		
 		hextileSpr.color = new Color32(251, 252, 252, 255);
 		baseTile.gameObject.GetComponent<SpriteRenderer>().color = new Color32(251, 252, 252, 255);
-		GameObject vw = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.Euler (0.0f, 0f, 0.0f)) as GameObject;
+		GameObject vw = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.identity);
 		sUnCounterSpr=vw.GetComponent<SpriteRenderer>();
 		sUnCounterSpr.size=new Vector2(2.5f,2.6f);
 		}else if(sUnCount == 3){
@@ -621,7 +621,7 @@ public class WaypointNode : MonoBehaviour
 		dt.gameObject.transform.localScale=new Vector3(t,t,0);
 		yield return null;
 		}
-		dt.gameObject.transform.localScale=new Vector3(0,0,0);
+		dt.gameObject.transform.localScale=Vector3.zero;
 	}
 
 	
