@@ -63,7 +63,7 @@ public class GameManager : MonoBehaviour {
     public int DoublePwr;
     public int deletePwr;
     public int NonBlockPwr;
-    int eu;     //extra powers to undo
+    int extraPowerToUndo;
 
     public MainCam mc;
 
@@ -843,16 +843,16 @@ public class GameManager : MonoBehaviour {
         }
         else if(FreezePwr > -1)
         {
-            bool ol = false;
+            bool anyTargets = false;
             for (int i = 0; i < enemys.Count; i++)
             {
                 if(enemys[i].targets.Count > 0)
                 {
-                    ol = true;
+                    anyTargets = true;
                 }
             }
 
-            if(ol == false)
+            if(anyTargets == false)
             {
                 gameOverUndo = true;
                 undoAnim.Play();
@@ -861,17 +861,17 @@ public class GameManager : MonoBehaviour {
 
         if (patrolAIs.Length > 0)
         {
-            float fs = 0.6f;
+            float turnDelay = 0.6f;
             for (int i = 0; i < patrolAIs.Length; i++)
             {
                 patrolAIs[i].PatrolMove();
 
                 if (patrolAIs[i].doubler == true)
                 {
-                    fs = 1f;
+                    turnDelay = 1f;
                 }
             }
-            Invoke("NextTurn", fs);
+            Invoke("NextTurn", turnDelay);
         }
         else
         {
@@ -1065,8 +1065,8 @@ public class GameManager : MonoBehaviour {
             Extrabutton.interactable = false;
             TurnAction(9);
 
-            eu = w;
-            if (eu == 0)
+            extraPowerToUndo = w;
+            if (extraPowerToUndo == 0)
             {
                 DoublePwr++;
                 DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
@@ -1075,7 +1075,7 @@ public class GameManager : MonoBehaviour {
                 DoubleMbutton.gameObject.SetActive(true);
                 DoubleMPwr();
             }
-            else if (eu == 1)
+            else if (extraPowerToUndo == 1)
             {
                 FreezePwr++;
                 if (FreezePwr == 1)
@@ -1091,7 +1091,7 @@ public class GameManager : MonoBehaviour {
                 Freezebutton.gameObject.SetActive(true);
                 FreezeEnPwr();
             }
-            else if (eu == 2)
+            else if (extraPowerToUndo == 2)
             {
                 if (FaketarPwr >= 1)
                 {
@@ -1150,7 +1150,7 @@ public class GameManager : MonoBehaviour {
     void UndoExtra()
     {
         Extrabutton.interactable = true;
-        if (eu == 0)
+        if (extraPowerToUndo == 0)
         {
             DoublePwr--;
             if (turnsActs.Count >= 1)
@@ -1179,7 +1179,7 @@ public class GameManager : MonoBehaviour {
                 DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
             }
         }
-        else if (eu == 1)
+        else if (extraPowerToUndo == 1)
         {
             FreezePwr--;
             if (FreezePwr == 1)
@@ -1196,7 +1196,7 @@ public class GameManager : MonoBehaviour {
                 Freezebutton.GetComponentInChildren<Text>().text = FreezePwr.ToString();
             }
         }
-        else if (eu == 2)
+        else if (extraPowerToUndo == 2)
         {
             FaketarPwr--;
             Destroy(faketargs[faketargs.Count - 1]);

@@ -15,20 +15,20 @@ public class HomeMan : MonoBehaviour
     public GameObject bgmPrefab;//Prefab of backgound music load in
     public AudioMixer master;//Setting volume and pitch data of the game
     public Image sfxImage, MusicImage;//image setter
-    public Text[] txts;//Language setter part2
-    public string[] strgsTr, strgsEng, strgsCn;//Language setter part3
+    public Text[] txts;//Language setter
+    public string[] strgsTr, strgsEng, strgsCn;//Language setter
     public string[] comst;
     public int[] comstates;
     public int tAch;
     AudioSource bgm;//background music setter
-    int ml, ssfx, lang;//settin vars for music and sfx and language at start of the game
-    bool Infoing, Opting, mmuted, moving;//controlling the moving menu
+    int musicLevel, sfxLevel, lang;//settin vars for music and sfx and language at start of the game
+    bool Infoing, Opting, musicMuted, moving;//controlling the moving menu
 
     void Start()
     {
         Application.targetFrameRate = 30;//setting frame rate to save cpu
-        ml = PlayerPrefs.GetInt("Music");//setting music prefs
-        ssfx = PlayerPrefs.GetInt("sfx");//setting sfx prefs
+        musicLevel = PlayerPrefs.GetInt("Music");//setting music prefs
+        sfxLevel = PlayerPrefs.GetInt("sfx");//setting sfx prefs
         if (PlayerPrefs.GetInt("From") == 2)//this was setting where to start to animation
         {
             SlideAnim.Play("LvlsOutAnim");
@@ -37,16 +37,16 @@ public class HomeMan : MonoBehaviour
         {
             SlideAnim.Play("LvlsInAnim");
         }
-        if (ml < -3)//turn off music if music less than -3
+        if (musicLevel < -3)//turn off music if music less than -3
         {
-            mmuted = true;
+            musicMuted = true;
         }
         else
         {
-            mmuted = false;
+            musicMuted = false;
         }
-        master.SetFloat("Music", ml);//setting music volume
-        if (mmuted == false)//if music is on, find or create it
+        master.SetFloat("Music", musicLevel);//setting music volume
+        if (musicMuted == false)//if music is on, find or create it
         {
             if (!GameObject.Find("bgs(Clone)"))//check for if bg music is loaded
             {
@@ -59,7 +59,7 @@ public class HomeMan : MonoBehaviour
                 bgm = bgmr.GetComponent<AudioSource>();
             }
         }
-        if (ssfx == 0)//if sound is on
+        if (sfxLevel == 0)//if sound is on
         {
             sfxImage.color = new Color32(105, 105, 105, 255);//on icon
         }
@@ -67,7 +67,7 @@ public class HomeMan : MonoBehaviour
         {
             sfxImage.color = new Color32(168, 167, 165, 255);//off icon
         }
-        if (mmuted == false)//if music is on
+        if (musicMuted == false)//if music is on
         {
             MusicImage.color = new Color32(105, 105, 105, 255);//on icon
         }
@@ -343,7 +343,7 @@ public class HomeMan : MonoBehaviour
     }
     public void MusicOnf()//music on off switch
     {
-        if (mmuted == true)
+        if (musicMuted == true)
         {
             StopAllCoroutines();
             StartCoroutine(fadeIn());
@@ -356,7 +356,7 @@ public class HomeMan : MonoBehaviour
     }
     IEnumerator fadeIn()
     {
-        mmuted = false;
+        musicMuted = false;
         if (!GameObject.Find("bgs(Clone)"))//find if current music is playing
         {
             GameObject bgmr = Instantiate(bgmPrefab, transform.position, transform.rotation);
@@ -385,7 +385,7 @@ public class HomeMan : MonoBehaviour
     }
     IEnumerator fadeOut()//music fadeout
     {
-        mmuted = true;
+        musicMuted = true;
         float vo;
         master.GetFloat("Music", out vo);
         if (vo <= -35)
@@ -406,17 +406,17 @@ public class HomeMan : MonoBehaviour
     }
     public void SfxOnf()//sfx on off
     {
-        if (ssfx == 0)
+        if (sfxLevel == 0)
         {
-            ssfx = -80;
+            sfxLevel = -80;
         }
         else
         {
-            ssfx = 0;
+            sfxLevel = 0;
         }
-        master.SetFloat("sfxs", ssfx);
-        PlayerPrefs.SetInt("sfx", ssfx);
-        if (ssfx == 0)
+        master.SetFloat("sfxs", sfxLevel);
+        PlayerPrefs.SetInt("sfx", sfxLevel);
+        if (sfxLevel == 0)
         {
             sfxImage.color = new Color32(105, 105, 105, 255);
         }

@@ -18,10 +18,10 @@ public class HomeManHN : MonoBehaviour
 	public string[] strgsTr,strgsEng,strgsCn;
 	public Text restxt;
 	public Pathfinding pf;
-	bool Infoing, Opting, mmuted;
-	int lang,ml;
+	bool Infoing, Opting, musicMuted;
+	int lang,musicLevel;
 	static bool AutoRotationOn;
-	int ssfx;
+	int sfxLevel;
 	AudioSource bgm;
 
 	void Awake()
@@ -32,8 +32,8 @@ public class HomeManHN : MonoBehaviour
 	void Start ()
 	{
 		Application.targetFrameRate = 30;
-		ml =  PlayerPrefs.GetInt("Music");
-	 	ssfx = PlayerPrefs.GetInt("sfx");
+		musicLevel =  PlayerPrefs.GetInt("Music");
+	 	sfxLevel = PlayerPrefs.GetInt("sfx");
 		if(PlayerPrefs.GetInt("From")==2)
 		{
 			TitleAnim["FadeDownOut"].speed = -1;
@@ -43,11 +43,11 @@ public class HomeManHN : MonoBehaviour
 		else Invoke("StartTitle",1.4f);
 		PlayerPrefs.SetInt("From",0);
 		
-		mmuted = ml < -3;
-		master.SetFloat("Music",ml);
-		master.SetFloat("sfxs",ssfx);
+		musicMuted = musicLevel < -3;
+		master.SetFloat("Music",musicLevel);
+		master.SetFloat("sfxs",sfxLevel);
 
-		if(!mmuted)
+		if(!musicMuted)
 		{
 			if(!GameObject.Find("bgs(Clone)"))
 			{
@@ -60,8 +60,8 @@ public class HomeManHN : MonoBehaviour
 				bgm = mg.GetComponent<AudioSource>();
 			}
 		}
-		sfxImage.color = ssfx==0 ? new Color32(105,105,105,255) : new Color32(219,218,215,255);
-		MusicImage.color = !mmuted ? new Color32(105,105,105,255) : new Color32(219,218,215,255);
+		sfxImage.color = sfxLevel==0 ? new Color32(105,105,105,255) : new Color32(219,218,215,255);
+		MusicImage.color = !musicMuted ? new Color32(105,105,105,255) : new Color32(219,218,215,255);
 		lang = PlayerPrefs.GetInt("LangState");
 		if(lang == 0)
 		{
@@ -284,16 +284,16 @@ public class HomeManHN : MonoBehaviour
 
 	public void SfxOnf()
 	{
-		ssfx = ssfx==0 ? -80:0;
-		master.SetFloat("sfxs",ssfx);
-		PlayerPrefs.SetInt("sfx",ssfx);
-		if(ssfx==0)sfxImage.color = new Color32(105,105,105,255);
+		sfxLevel = sfxLevel==0 ? -80:0;
+		master.SetFloat("sfxs",sfxLevel);
+		PlayerPrefs.SetInt("sfx",sfxLevel);
+		if(sfxLevel==0)sfxImage.color = new Color32(105,105,105,255);
 		else sfxImage.color = new Color32(219,218,215,255);
 	}
 
 	public void MusicOnf()
 	{
-		if(mmuted)
+		if(musicMuted)
 		{
 			StopCoroutine("fadeOut");
 			StartCoroutine("fadeIn");
@@ -308,7 +308,7 @@ public class HomeManHN : MonoBehaviour
 
 	IEnumerator fadeIn()
 	{
-		mmuted = false;
+		musicMuted = false;
 		if(!GameObject.Find("bgs(Clone)"))
 		{
 			GameObject mg = Instantiate(bgmPrefab, transform.position, transform.rotation);
@@ -335,7 +335,7 @@ public class HomeManHN : MonoBehaviour
 
 	IEnumerator fadeOut()
 	{
-		mmuted = true;
+		musicMuted = true;
 		float currentVolume;
 		master.GetFloat("Music" ,out currentVolume);
 		if(currentVolume<=-35f)currentVolume = -35f;

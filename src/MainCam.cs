@@ -18,8 +18,8 @@ public class MainCam : MonoBehaviour
     bool shakeRotation;
     Camera cam;
     bool tomenu;
-    float targOthr;
-    float targOthrOut;
+    float targetSize;
+    float targetSizeOut;
     public string nextLvlName;
     public float CamY;
     string sceneName;
@@ -48,8 +48,8 @@ public class MainCam : MonoBehaviour
         cam = GetComponent<Camera>();
         if (cam.aspect <= 0.53f)
         {
-            targOthr = 6.21f;
-            targOthrOut = 7.25f;
+            targetSize = 6.21f;
+            targetSizeOut = 7.25f;
             lowAsp = true;
             lvlText.GetComponent<RectTransform>().anchoredPosition = new Vector2(-115, 92);
             backButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(54, -92);
@@ -57,8 +57,8 @@ public class MainCam : MonoBehaviour
         }
         else
         {
-            targOthr = 5.21f;
-            targOthrOut = 6.25f;
+            targetSize = 5.21f;
+            targetSizeOut = 6.25f;
         }
         lvlText.SetActive(true);
         if (PlayerPrefs.GetInt("From") == 1)
@@ -164,7 +164,7 @@ public class MainCam : MonoBehaviour
         }
         buttons.Play();
         float s = 0.095f;
-        while (cam.orthographicSize > targOthr)
+        while (cam.orthographicSize > targetSize)
         {
             cam.orthographicSize = cam.orthographicSize - s;
             s = s * 0.94f;
@@ -193,7 +193,7 @@ public class MainCam : MonoBehaviour
     {
         sliding = true;
         float ss = 0.096f;
-        while (cam.orthographicSize < targOthrOut)
+        while (cam.orthographicSize < targetSizeOut)
         {
             cam.orthographicSize = cam.orthographicSize + ss;
             ss = ss * 0.96f;

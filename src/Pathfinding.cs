@@ -19,8 +19,8 @@ public class Pathfinding : MonoBehaviour
     public GameManager gm;
     public Sprite[] sprites;
     public bool dline;
-    private Vector2 fp;
-    private Vector2 lp;
+    private Vector2 touchStart;
+    private Vector2 touchEnd;
     private float angle;
     private float swipeDistanceX;
     private float swipeDistanceY;
@@ -45,11 +45,11 @@ public class Pathfinding : MonoBehaviour
     public bool freezed;
     public UnityEngine.SpriteRenderer sr;
     private Transform tr;
-    private bool lookedf;
-    private bool collied;
+    private bool fakeTaken;
+    private bool collided;
     private bool UndoOut;
     public int targRemNum;
-    private int SecEn;
+    private int overlaps;
     private int moveToNum;
     private bool willDDPlay;
 
@@ -95,14 +95,14 @@ public class Pathfinding : MonoBehaviour
                 {
                     if (touch.phase == TouchPhase.Began)
                     {
-                        fp = touch.position;
-                        lp = touch.position;
+                        touchStart = touch.position;
+                        touchEnd = touch.position;
                     }
                     else if (touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended)
                     {
-                        lp = touch.position;
-                        swipeDistanceX = Mathf.Abs(lp.x - fp.x);
-                        swipeDistanceY = Mathf.Abs(lp.y - fp.y);
+                        touchEnd = touch.position;
+                        swipeDistanceX = Mathf.Abs(touchEnd.x - touchStart.x);
+                        swipeDistanceY = Mathf.Abs(touchEnd.y - touchStart.y);
 
                         // A swipe must travel more than 50 pixels on either axis. Shorter touches
                         // are ignored.
@@ -111,7 +111,7 @@ public class Pathfinding : MonoBehaviour
                             // The arguments are (dx, dy), so 0 degrees is screen-up and the angle
                             // grows clockwise. A swipe of dx = 100, dy = 100 gives 45, which is
                             // SwipeNeigbrs[1]. Straight down gives ±180, which is index 3.
-                            angle = Mathf.Atan2(lp.x - fp.x, lp.y - fp.y) * Mathf.Rad2Deg;
+                            angle = Mathf.Atan2(touchEnd.x - touchStart.x, touchEnd.y - touchStart.y) * Mathf.Rad2Deg;
                             print(angle);
                             if (angle > -30 && angle < 30)
                             {
@@ -305,10 +305,10 @@ public class Pathfinding : MonoBehaviour
 
             // After a fake target is consumed, the last look point is replaced instead of
             // appended.
-            if (lookedf) {
+            if (fakeTaken) {
                 lookposs.RemoveAt(lookposs.Count - 1);
                 lookposs.Add(Path[0]);
-                lookedf = false;
+                fakeTaken = false;
             }
 
             NodeOn.OutEnColor();
@@ -328,7 +328,7 @@ public class Pathfinding : MonoBehaviour
                         // Toggling off then on restarts the effect even if it was still active.
                         diaParts[1].SetActive(true);
                     }
-                    lookedf = true;
+                    fakeTaken = true;
                 }
                 else {
                     if (targets[targnum].activeSelf) {
@@ -338,7 +338,7 @@ public class Pathfinding : MonoBehaviour
                         gm.GameOver();
                     }
                 }
-                collied = true;
+                collided = true;
             }
 
             else {
@@ -354,7 +354,7 @@ public class Pathfinding : MonoBehaviour
                 lookposs.Add(Path[1]);
             }
             else {
-                if (collied){
+                if (collided){
                     positions[0] = Path[0];
                     lookposs.Add(Path[1]);
                 }
@@ -371,7 +371,7 @@ public class Pathfinding : MonoBehaviour
             sr.gameObject.transform.localScale = new Vector3(0.5f, 0.5f, 0);
 
             if (doubler) {
-                if (!collied) {
+                if (!collided) {
                     yield return new WaitForSeconds(0.1f);
                     gm.EnSPlay();
                     var tt = 0.5f;
@@ -397,7 +397,7 @@ public class Pathfinding : MonoBehaviour
                                 diaParts[1].SetActive(false);
                                 diaParts[1].SetActive(true);
                             }
-                            lookedf = true;
+                            fakeTaken = true;
                         }
                         else {
                             if (targets[targnum].activeSelf) {
@@ -425,7 +425,7 @@ public class Pathfinding : MonoBehaviour
                     } 
                     sr.gameObject.transform.localScale = new Vector3(0.5f, 0.5f, 0);
                 }
-                else collied = false;
+                else collided = false;
             }
             // Releases the wait loop in PathCheck.
             canMove = false;
@@ -536,7 +536,7 @@ public class Pathfinding : MonoBehaviour
             if (!targets[i].activeSelf)
             {
                 targets.RemoveAt(i--);
-                if (positions.Count > 1) lookedf = true;
+                if (positions.Count > 1) fakeTaken = true;
             }
         } 
 
@@ -626,10 +626,10 @@ public class Pathfinding : MonoBehaviour
             }           
         }
         if (other.gameObject.tag == "Player") {
-            // SecEn counts overlapping pieces. Only the first overlap offsets the sprite by ±0.1
+            // overlaps counts the overlapping pieces. Only the first overlap offsets the sprite by ±0.1
             // so both stay visible. The side is chosen from where each came from (positions[1]),
             // or from the seeded look point.
-            if (SecEn == 0) {
+            if (overlaps == 0) {
                 if (positions.Count > 1 && other.GetComponent< Pathfinding >().positions.Count > 1) {
                     if (other.GetComponent< Pathfinding >().positions[1].x > positions[1].x) sr.gameObject.transform.localPosition = new Vector3(-0.1f, 0.01f, -2);
                     else if (other.GetComponent< Pathfinding >().positions[1].x < positions[1].x) sr.gameObject.transform.localPosition = new Vector3(0.1f, 0.01f, -2);
@@ -646,16 +646,16 @@ public class Pathfinding : MonoBehaviour
                 }            
             }
 
-            SecEn++;
+            overlaps++;
         }
     }
 
     void OnTriggerExit(Collider other)
     {
         if (other.gameObject.tag == "Player") {
-            SecEn--;
+            overlaps--;
             // Once the last overlapping piece leaves, the sprite slides back to centre.
-            if (SecEn <= 0) StartCoroutine(SrCenter());
+            if (overlaps <= 0) StartCoroutine(SrCenter());
         }
     }
 

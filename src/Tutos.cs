@@ -18,7 +18,7 @@ public class Tutos : MonoBehaviour
     public Text txt;
     public string strgTr;
     public string strgCn;
-    int lnng;
+    int lang;
     float delay;
     bool goin;
     bool done;
@@ -61,16 +61,16 @@ public class Tutos : MonoBehaviour
 
         // GetInt returns 0 when the key is unset. Only 1 and 3 replace the text; any other value
         // keeps the text set on the component.
-        lnng = PlayerPrefs.GetInt("LangState");
+        lang = PlayerPrefs.GetInt("LangState");
 
-        if (lnng == 1)
+        if (lang == 1)
         {
             if (txt != null)
             {
                 txt.text = strgTr;
             }
         }
-        else if (lnng == 3)
+        else if (lang == 3)
         {
             if (txt != null)
             {

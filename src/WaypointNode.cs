@@ -45,24 +45,24 @@ public class WaypointNode : MonoBehaviour
 	public bool undon=false;
 	public int[] SwipeNeigbrs;
 
-	private bool swched = false;
+	private bool switched = false;
 	private bool nearHex=false;
-	private bool SecEnemd=false;
+	private bool secondAI=false;
 	private bool selected=false;
 	private bool playerSw=false;
 	
-	private float neigbrAngle=0;
+	private float neighborAngle=0;
 	private float delay;
 	
 	private bool swBlocking=false;
 	private SpriteRenderer ddSign;
-	private int nC;
+	private int neighborCount;
 	
     private WaypointPathfinder WParent;
     private SpriteRenderer hextileSpr;
     private SpriteRenderer sUnCounterSpr;
     private Color32 currentColour;
-    private Color32 highlted;
+    private Color32 targetColour;
     private Transform baseTile;
      
     
@@ -93,7 +93,7 @@ public class WaypointNode : MonoBehaviour
 		if (selfUnblocker==true) {
 			sUnCounterSpr = hextile.GetChild(0).GetComponent<SpriteRenderer>();
 		}
-		nC = neighbors.Count;
+		neighborCount = neighbors.Count;
 		
 		
     }
@@ -130,7 +130,7 @@ public class WaypointNode : MonoBehaviour
     public void OnAIColor(){
 		StopCoroutine("ColorT");
 		StopCoroutine("ColorNT");
-		if(onAI){SecEnemd=true;}
+		if(onAI){secondAI=true;}
 		onAI=true;
 		onEnem=true;
 		hextileSpr.color = new Color32(251, 252, 252, 255);
@@ -145,7 +145,7 @@ public class WaypointNode : MonoBehaviour
     }
     
     public void OutAIColor(){
-		if(SecEnemd){SecEnemd=false;}
+		if(secondAI){secondAI=false;}
 		else{
 			onAI=false;
 			onEnem=false;
@@ -179,19 +179,19 @@ public class WaypointNode : MonoBehaviour
 			SwipeNeigbrs[i]=-1;
 		}
 		
-		for(int i=0;i<nC;i++){
+		for(int i=0;i<neighborCount;i++){
 			if(neighbors[i].onEnem==false && neighbors[i].SemiWalkable==false){
 			neighbors[i].TriaNextMoves(smooth);
 			
 				if(neighbors[i].walkable==true){
 
-				neigbrAngle=Mathf.Atan2(neighbors[i].position.x-position.x, neighbors[i].position.y-position.y)*Mathf.Rad2Deg;
-				if(neigbrAngle > -30 && neigbrAngle < 30){SwipeNeigbrs[0]=i;}
-				else if(neigbrAngle > 30 && neigbrAngle < 90){SwipeNeigbrs[1]=i;}
-				else if(neigbrAngle < -30 && neigbrAngle > -90){SwipeNeigbrs[2]=i;}
-				else if(neigbrAngle > 150 || neigbrAngle < -150){SwipeNeigbrs[3]=i;}
-				else if(neigbrAngle > -150 && neigbrAngle < -90){SwipeNeigbrs[4]=i;}
-				else if(neigbrAngle > 90 && neigbrAngle < 150){SwipeNeigbrs[5]=i;}
+				neighborAngle=Mathf.Atan2(neighbors[i].position.x-position.x, neighbors[i].position.y-position.y)*Mathf.Rad2Deg;
+				if(neighborAngle > -30 && neighborAngle < 30){SwipeNeigbrs[0]=i;}
+				else if(neighborAngle > 30 && neighborAngle < 90){SwipeNeigbrs[1]=i;}
+				else if(neighborAngle < -30 && neighborAngle > -90){SwipeNeigbrs[2]=i;}
+				else if(neighborAngle > 150 || neighborAngle < -150){SwipeNeigbrs[3]=i;}
+				else if(neighborAngle > -150 && neighborAngle < -90){SwipeNeigbrs[4]=i;}
+				else if(neighborAngle > 90 && neighborAngle < 150){SwipeNeigbrs[5]=i;}
 
 				}
 
@@ -233,7 +233,7 @@ public class WaypointNode : MonoBehaviour
 	
 	public void TriaMoveablesOut(bool smth){
 		
-		for(int i=0;i<nC;i++){
+		for(int i=0;i<neighborCount;i++){
 			neighbors[i].TriaNextMovesOut(smth);
 			
 		}
@@ -406,14 +406,14 @@ public class WaypointNode : MonoBehaviour
 
 				if(swchNode!=null){
 					if(swchNode.nonBlock==false && swchNode.onEnem == false && tpPortal==false){
-						swched=true;
+						switched=true;
 						swchNode.SwitchNode();
 					}
 				
 				}
 				
-				if(swched){
-					swched=false;
+				if(switched){
+					switched=false;
 					manager.TurnAction(13);
 				}
 
@@ -431,7 +431,7 @@ public class WaypointNode : MonoBehaviour
 	public void SwitchAINode(){
 		if(!nonBlock && !onEnem && !selected){
 		manager.TurnAction(13);
-		swched=true;
+		switched=true;
 		playerSw=true;
 		BlockSingleNode();
 		}
@@ -441,13 +441,13 @@ public class WaypointNode : MonoBehaviour
 	public void SwitchNode(){
 		
 		if(!nonBlock && !onEnem){
-		swched=true;
+		switched=true;
 		BlockSingleNode();
 		}
 	}
 	
 	public void NodeBlocker(){
-		swched=false;
+		switched=false;
 		BlockSingleNode();
 		
 	}
@@ -467,10 +467,10 @@ public class WaypointNode : MonoBehaviour
 				StartCoroutine("Flip");
 				manager.nodesBlckd.Add(this);
 			
-				for(int i =0;i<nC;i++){
+				for(int i =0;i<neighborCount;i++){
 				neighbors[i].CostUp();
 				}
-				if(!swched){
+				if(!switched){
 				manager.EnemCheckin();
 				}
 			}else{
@@ -481,7 +481,7 @@ public class WaypointNode : MonoBehaviour
 				manager.nodesBlckd.Add(this);
 				}
 			
-			for(int i =0;i<nC;i++){
+			for(int i =0;i<neighborCount;i++){
 			neighbors[i].CostDown();
 			}
 			
@@ -627,7 +627,7 @@ public class WaypointNode : MonoBehaviour
 	
 	IEnumerator Flip () {
 	
-	if(swched){
+	if(switched){
 		if(!playerSw){
 		nonBlock=true;
 		swBlocking=true;
@@ -643,7 +643,7 @@ public class WaypointNode : MonoBehaviour
 	}
 	
 	yield return new WaitForSeconds(delay);
-	if(swched){manager.SwSound();}
+	if(switched){manager.SwSound();}
 	WParent.FlipS();
 		
 	
@@ -705,8 +705,8 @@ public class WaypointNode : MonoBehaviour
 		
 		}
 		hextile.transform.localRotation = Quaternion.Euler(0.0f , 0.0f, -90.0f);
-		if(swched){
-		swched=false;
+		if(switched){
+		switched=false;
 		
 		nonBlock=false;
 		
@@ -733,14 +733,14 @@ public class WaypointNode : MonoBehaviour
 			if(swBlocking){
 				swBlocking=false;
 				currentColour=new Color32(224,225, 225,0);
-				highlted=new Color32(224,225, 225, 255);
+				targetColour=new Color32(224,225, 225, 255);
 			}else{
 				currentColour=new Color32(251,252, 252,0);
-				highlted=new Color32(251,252, 252, 255);
+				targetColour=new Color32(251,252, 252, 255);
 			}
 		}else{
 			currentColour=new Color32(224,225, 225,0);
-			highlted=new Color32(224,225, 225, 255);
+			targetColour=new Color32(224,225, 225, 255);
 		}
 		
 		
@@ -751,11 +751,11 @@ public class WaypointNode : MonoBehaviour
 		t += Time.deltaTime * 4f;
 
 		
-		hextileSpr.color = Color.Lerp(currentColour, highlted, t);
+		hextileSpr.color = Color.Lerp(currentColour, targetColour, t);
 			
 		yield return null;
 		}
-		hextileSpr.color = highlted;
+		hextileSpr.color = targetColour;
 		}
 	}
 	
@@ -766,10 +766,10 @@ public class WaypointNode : MonoBehaviour
 		if(nearHex==false){
 		if(nonBlock || unblocking){
 			currentColour=new Color32(251,252, 252, 255);
-			highlted=new Color32(251,252, 252, 0);
+			targetColour=new Color32(251,252, 252, 0);
 		}else{
 			currentColour=new Color32(224,225, 225,255);
-			highlted=new Color32(224,225, 225, 0);
+			targetColour=new Color32(224,225, 225, 0);
 		}
 		
 		float t = 0f;
@@ -778,12 +778,12 @@ public class WaypointNode : MonoBehaviour
 		
 		t += Time.deltaTime * 4f;
 
-		hextileSpr.color = Color.Lerp(currentColour, highlted, t);
+		hextileSpr.color = Color.Lerp(currentColour, targetColour, t);
 			
 		yield return null;
 		}
 		
-		hextileSpr.color = highlted;
+		hextileSpr.color = targetColour;
 		hextileSpr.sprite = WParent.nodeSprts[1];
 		if(nonBlock){
 			hextileSpr.color = new Color32(251, 252, 252, 255);
@@ -809,7 +809,7 @@ public class WaypointNode : MonoBehaviour
 			hextileSpr.color = new Color32(105,105,105,255);
 			hextileSpr.sprite = WParent.nodeSprts[1];
 
-			for(int i =0;i<nC;i++){
+			for(int i =0;i<neighborCount;i++){
 			neighbors[i].CostUp();
 			}
 			if(baseTile==null){baseTile=gameObject.transform.GetChild(1);}
@@ -830,7 +830,7 @@ public class WaypointNode : MonoBehaviour
 				}
 			}
 			
-			for(int i =0;i<nC;i++){
+			for(int i =0;i<neighborCount;i++){
 			neighbors[i].CostDown();
 			}
 			if(baseTile==null){baseTile=this.gameObject.transform.GetChild(1);}
@@ -842,7 +842,7 @@ public class WaypointNode : MonoBehaviour
 		GameObject dia = hextile.GetChild(0).gameObject;
 		dia.SetActive(false);
 		diaHex=false;
-		for(int i =0;i<nC;i++){
+		for(int i =0;i<neighborCount;i++){
 		neighbors[i].CostUp();
 		}
 		manager.dias.Add(dia);
@@ -856,7 +856,7 @@ public class WaypointNode : MonoBehaviour
 			diaHex=true;
 			hextileSpr.color = new Color32(251, 252, 252, 255);
 			
-			for(int i =0;i<nC;i++){
+			for(int i =0;i<neighborCount;i++){
 			neighbors[i].CostDown();
 			}
 	

@@ -25,7 +25,7 @@ public class patrolAI : MonoBehaviour {
 
     float startingRotation;
 
-    GameObject sr;
+    GameObject spriteObject;
     Quaternion targetRotation;
 
     bool doubling;
@@ -35,7 +35,7 @@ public class patrolAI : MonoBehaviour {
     // Use this for initialization
     void Start () {
         pTr = this.GetComponent<Transform>();
-        sr = pTr.GetChild(0).gameObject;
+        spriteObject = pTr.GetChild(0).gameObject;
         bc = GetComponent<BoxCollider>();
 
         // Seeds the history with the start state. reverseds[0] stays the starting direction, and
@@ -272,7 +272,7 @@ public class patrolAI : MonoBehaviour {
         while (t > 0.05f)
         {
             t -= Time.deltaTime * 5.5f;
-            sr.transform.localScale = new Vector3(t, t, 0);
+            spriteObject.transform.localScale = new Vector3(t, t, 0);
             yield return null;
         }
 
@@ -294,10 +294,10 @@ public class patrolAI : MonoBehaviour {
         while (t < 0.95f)
         {
             t += Time.deltaTime * 5.5f;
-            sr.transform.localScale = new Vector3(t, t, 0);
+            spriteObject.transform.localScale = new Vector3(t, t, 0);
             yield return null;
         }
-        sr.transform.localScale = new Vector3(1, 1, 0);
+        spriteObject.transform.localScale = new Vector3(1, 1, 0);
 
         // Looping path. At the last node going forward, the index becomes looper-1 so the next
         // step reaches node looper. At node 0 going back, it becomes looper so the next step
