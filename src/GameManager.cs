@@ -126,11 +126,11 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    public void TurnAction(int t)
+    public void TurnAction(int act)
     {
-        turnsActs.Add(t);
+        turnsActs.Add(act);
 
-        if(t == 0)
+        if(act == 0)
         {
             if (doubleMove == false)
             {
@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour {
                 TurnAction(7);
             }
         }
-        else if(t == 1)
+        else if(act == 1)
         {
             if (doubleMove == false)
             {
@@ -167,7 +167,7 @@ public class GameManager : MonoBehaviour {
                 TurnAction(7);
             }
         }
-        else if (t == 2)
+        else if (act == 2)
         {
             canFreeze = false;
             FreezePwr--;
@@ -192,15 +192,15 @@ public class GameManager : MonoBehaviour {
             clickSound.pitch = 1f;
             clickSound.Play();
         }
-        else if(t == 3)
+        else if(act == 3)
         {
             return;
         }
-        else if(t == 4)
+        else if(act == 4)
         {
             return;
         }
-        else if(t == 5)
+        else if(act == 5)
         {
             if (turnsActs[turnsActs.Count - 2] == 6)
             {
@@ -215,13 +215,13 @@ public class GameManager : MonoBehaviour {
                     if(targs[i].tag == "fake")
                     {
                         faketargsDone.Add(targs[i]);
-                        int ii = targs.Count - i;
-                        nodesFaked[nodesFaked.Count - ii].undon = true;
-                        ftarDones.Add(ii);
+                        int fromEnd = targs.Count - i;
+                        nodesFaked[nodesFaked.Count - fromEnd].undon = true;
+                        ftarDones.Add(fromEnd);
 
                         targs.RemoveAt(i);
-                        nodesFakedDone.Add(nodesFaked[nodesFaked.Count - ii]);
-                        nodesFaked.RemoveAt(nodesFaked.Count - ii);
+                        nodesFakedDone.Add(nodesFaked[nodesFaked.Count - fromEnd]);
+                        nodesFaked.RemoveAt(nodesFaked.Count - fromEnd);
                     }
                 }
             }
@@ -229,7 +229,7 @@ public class GameManager : MonoBehaviour {
             EnemPathCheck();
 
         }
-        else if(t == 6)
+        else if(act == 6)
         {
             DoublePwr--;
             DoubleMbutton.interactable = false;
@@ -242,11 +242,11 @@ public class GameManager : MonoBehaviour {
                 DoubleMbutton.GetComponentInChildren<Text>().text = DoublePwr.ToString();
             }
         }
-        else if(t == 7)
+        else if(act == 7)
         {
             return;
         }
-        else if(t == 8)
+        else if(act == 8)
         {
             deletePwr--;
             delSq = false;
@@ -280,7 +280,7 @@ public class GameManager : MonoBehaviour {
             clickSound.Play();
             Deletebutton.interactable = true;
         }
-        else if(t == 10)
+        else if(act == 10)
         {
             if(DoublePwr >= 1)
             {
@@ -292,11 +292,11 @@ public class GameManager : MonoBehaviour {
             }
             DoubleMbutton.interactable = true;
         }
-        else if(t == 11)
+        else if(act == 11)
         {
             dias.Add(targs[enemys[0].targRemNum]);
         }
-        else if(t == 12)
+        else if(act == 12)
         {
             for (int i = 0; i < targs.Count; i++)
             {
@@ -311,7 +311,7 @@ public class GameManager : MonoBehaviour {
             DiaAnim.gameObject.transform.position = dias[dias.Count - 1].transform.position;
             DiaAnim.gameObject.SetActive(true);
         }
-        else if (t == 16)
+        else if (act == 16)
         {
             for (int i = 2; i < enemys.Count; i++)
             {
@@ -328,7 +328,7 @@ public class GameManager : MonoBehaviour {
             clickSound.pitch = 1f;
             clickSound.Play();
         }
-        else if (t == 17)
+        else if (act == 17)
         {
             NonBlockPwr--;
             NonBlocker = false;
@@ -371,11 +371,11 @@ public class GameManager : MonoBehaviour {
             {
                 if(gameOverUndo == false)
                 {
-                    int lt = turnsActs.Count - 1;
+                    int lastTurn = turnsActs.Count - 1;
 
                     canClick = false;
 
-                    if (turnsActs[lt] <= 1)
+                    if (turnsActs[lastTurn] <= 1)
                     {
                         moveCount--;
                         MoveCountTxt.text = moveCount.ToString() + "/" + minMoveNum.ToString();
@@ -389,11 +389,11 @@ public class GameManager : MonoBehaviour {
 
                             if(blockPass == false)
                             {
-                                if (turnsActs[lt] == 0)
+                                if (turnsActs[lastTurn] == 0)
                                 {
                                     nodesBlckd[nodesBlckd.Count - 1].UndoNode();
                                 }
-                                else if (turnsActs[lt] == 1)
+                                else if (turnsActs[lastTurn] == 1)
                                 {
                                     nodesBlckd[nodesBlckd.Count - 1].UndoDouble();
                                 }
@@ -442,14 +442,14 @@ public class GameManager : MonoBehaviour {
                         }
                         else
                         {
-                            turnsActs.RemoveAt(lt);
+                            turnsActs.RemoveAt(lastTurn);
                             canClick = true;
                             enemys[0].UndoPos();
                             Undo();
                             return;
                         }
 
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         if (secDouble == true)
                         {
                             canClick = true;
@@ -464,10 +464,10 @@ public class GameManager : MonoBehaviour {
 
                         }
                     }
-                    else if (turnsActs[lt] == 2)
+                    else if (turnsActs[lastTurn] == 2)
                     {
                         FreezePwr++;
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         Freezebutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
                         if (FreezePwr <= 1)
                         {
@@ -485,18 +485,18 @@ public class GameManager : MonoBehaviour {
                         NonFrzenemys.RemoveAt(NonFrzenemys.Count - 1);
 
                     }
-                    else if (turnsActs[lt] == 3)
+                    else if (turnsActs[lastTurn] == 3)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         enemsFreezed[enemsFreezed.Count - 1].UndoFreeze();
                         enemsFreezed.RemoveAt(enemsFreezed.Count - 1);
                         canClick = true;
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 4)
+                    else if (turnsActs[lastTurn] == 4)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         canFake = false;
                         targs[targs.Count - 1].SetActive(false);
                         faketargs.Add(targs[targs.Count - 1]);
@@ -532,9 +532,9 @@ public class GameManager : MonoBehaviour {
                             return;
                         }
                     }
-                    else if (turnsActs[lt] == 5)
+                    else if (turnsActs[lastTurn] == 5)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         undOnE = true;
 
                         nodesFaked.Insert(nodesFaked.Count - ftarDones[ftarDones.Count - 1] + 1, nodesFakedDone[nodesFakedDone.Count - 1]);
@@ -559,9 +559,9 @@ public class GameManager : MonoBehaviour {
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 6)
+                    else if (turnsActs[lastTurn] == 6)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         DoublePwr++;
                         enemys[0].UndoDoubleAnim();
                         if (DoublePwr >= 2)
@@ -572,7 +572,7 @@ public class GameManager : MonoBehaviour {
                         DoubleMbutton.interactable = true;
                         doubleMove = false;
 
-                        if(lt >= 1)
+                        if(lastTurn >= 1)
                         {
                             if(turnsActs[turnsActs.Count - 1] == 9)
                             {
@@ -582,9 +582,9 @@ public class GameManager : MonoBehaviour {
                             }
                         }
                     }
-                    else if (turnsActs[lt] == 7)
+                    else if (turnsActs[lastTurn] == 7)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         doubleMove = true;
                         secDouble = false;
                         canClick = true;
@@ -593,9 +593,9 @@ public class GameManager : MonoBehaviour {
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 8)
+                    else if (turnsActs[lastTurn] == 8)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
 
                         deletePwr++;
                         dias[dias.Count - 1].SetActive(true);
@@ -624,14 +624,14 @@ public class GameManager : MonoBehaviour {
                         Deletebutton.GetComponentInChildren<Image>().color = new Color32(112, 112, 112, 255);
 
                     }
-                    else if (turnsActs[lt] == 9)
+                    else if (turnsActs[lastTurn] == 9)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         Invoke("UndoExtra", 0.1f);
                     }
-                    else if (turnsActs[lt] == 10)
+                    else if (turnsActs[lastTurn] == 10)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         DoubleMbutton.interactable = false;
                         secDouble = true;
                         DoubleMbutton.GetComponentInChildren<Image>().color = new Color32(137, 136, 135, 255);
@@ -639,9 +639,9 @@ public class GameManager : MonoBehaviour {
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 11)
+                    else if (turnsActs[lastTurn] == 11)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
 
                         targs.Insert(sqNums[sqNums.Count - 1], dias[dias.Count - 1]);
 
@@ -662,9 +662,9 @@ public class GameManager : MonoBehaviour {
                         Undo();
                         return;
                     }
-                    else if(turnsActs[lt] == 12)
+                    else if(turnsActs[lastTurn] == 12)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
 
                         dias[dias.Count - 1].SetActive(true);
 
@@ -692,44 +692,44 @@ public class GameManager : MonoBehaviour {
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 13)
+                    else if (turnsActs[lastTurn] == 13)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         nodesBlckd[nodesBlckd.Count - 1].UndoNode();
                         nodesBlckd.RemoveAt(nodesBlckd.Count - 1);
                         canClick = true;
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 14)
+                    else if (turnsActs[lastTurn] == 14)
                     {    //unblock selfUnlock
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         nodesSelfUnlcked.Add(nodesBlckd[nodesBlckd.Count - 1]);
                         nodesBlckd.RemoveAt(nodesBlckd.Count - 1);
                         canClick = true;
                         Undo();
                         return;
                     }
-                    else if (turnsActs[lt] == 15)
+                    else if (turnsActs[lastTurn] == 15)
                     {    //double unblock selfUnlock
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         blockPass = true;
                         canClick = true;
                         Undo();
                         return;
 
                     }
-                    else if (turnsActs[lt] == 16)   //freezed enemy resume
+                    else if (turnsActs[lastTurn] == 16)   //freezed enemy resume
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         enemys[0].OnFreezed();
                         enemys.Insert(0, enemsFreezed[enemsFreezed.Count - 1]);
                         enemys[0].OnUnFreezed(doubleMove);
                         enemsFreezed.RemoveAt(enemsFreezed.Count - 1);
                     }
-                    else if (turnsActs[lt] == 17)        //signalpower
+                    else if (turnsActs[lastTurn] == 17)        //signalpower
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
 
                         for (int i = nodesSelfUnlcked.Count - 1; i > -1; i--)
                         {
@@ -749,7 +749,7 @@ public class GameManager : MonoBehaviour {
                         }
                         Nonblockbutton.GetComponentInChildren<Image>().color = new Color32(101, 101, 101, 255);
 
-                        if (lt >= 1)
+                        if (lastTurn >= 1)
                         {
                             if (turnsActs[turnsActs.Count - 1] == 6)
                             {
@@ -760,9 +760,9 @@ public class GameManager : MonoBehaviour {
                         }
 
                     }
-                    else if (turnsActs[lt] == 18)
+                    else if (turnsActs[lastTurn] == 18)
                     {
-                        turnsActs.RemoveAt(lt);
+                        turnsActs.RemoveAt(lastTurn);
                         nodesSelfUnlcked.Add(nodesBlckd[nodesBlckd.Count - 1]);
                         nodesBlckd[nodesBlckd.Count - 1].unblocking = true;
                         nodesBlckd.RemoveAt(nodesBlckd.Count - 1);
@@ -1048,9 +1048,9 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    public void ExtraPwr(int w)
+    public void ExtraPwr(int power)
     {
-        if(w == 0)
+        if(power == 0)
         {
             if(DoubleMbutton.interactable == false)
             {
@@ -1065,7 +1065,7 @@ public class GameManager : MonoBehaviour {
             Extrabutton.interactable = false;
             TurnAction(9);
 
-            extraPowerToUndo = w;
+            extraPowerToUndo = power;
             if (extraPowerToUndo == 0)
             {
                 DoublePwr++;

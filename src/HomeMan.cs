@@ -535,9 +535,9 @@ public class HomeMan : MonoBehaviour
             OptAnim["LvlsOutAnim"].time = 0;
         }
     }
-    public void TurnnAch(int an)
+    public void TurnnAch(int achNumber)
     {
-        if( an == tAch)
+        if( achNumber == tAch)
         {
             tAch++;
             if(tAch == 8)

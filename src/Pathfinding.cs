@@ -713,12 +713,12 @@ public class Pathfinding : MonoBehaviour
         }        
     }
 
-    public void OnUnFreezed(bool dm)
+    public void OnUnFreezed(bool doubleMove)
     {
         freezed = false;
         dline = true;
-        // dm selects the double sprite.
-        if (dm) sr.sprite = sprites[3];
+        // doubleMove selects the double sprite.
+        if (doubleMove) sr.sprite = sprites[3];
         else sr.sprite = sprites[0];
         gameObject.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0.5f);
         NodeOn.TriaMoveablesIn(true);
