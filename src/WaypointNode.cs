@@ -231,26 +231,26 @@ public class WaypointNode : MonoBehaviour
 		}
 	}
 	
-	public void TriaMoveablesOut(bool smth){
+	public void TriaMoveablesOut(bool smooth){
 		
 		for(int i=0;i<neighborCount;i++){
-			neighbors[i].TriaNextMovesOut(smth);
+			neighbors[i].TriaNextMovesOut(smooth);
 			
 		}
 		if(tpPortal){
-			swchNode.TriaNextMovesOut(smth);
+			swchNode.TriaNextMovesOut(smooth);
 		}
 		
 	}
 	
 
-	public void TriaNextMovesOut(bool smth){
+	public void TriaNextMovesOut(bool smooth){
 		nearHex=false;
 
 		if(walkable==true && onEnem ==false){
 			if(selected==false){
 			StopCoroutine("ColorT");
-			if(smth){
+			if(smooth){
 			StartCoroutine("ColorNT");
 			}else{
 				if(nonBlock==false){
@@ -349,8 +349,8 @@ public class WaypointNode : MonoBehaviour
 						if(baseTile==null){baseTile=gameObject.transform.GetChild(1);}
 						baseTile.gameObject.GetComponent<SpriteRenderer>().color = new Color32(251, 252, 252, 255);
 						
-						GameObject vw = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.identity);
-						sUnCounterSpr=vw.GetComponent<SpriteRenderer>();
+						GameObject counter = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.identity);
+						sUnCounterSpr=counter.GetComponent<SpriteRenderer>();
 
 						manager.nodesSelfUnlcked.Add(this);
 						manager.TurnAction(17);
@@ -555,8 +555,8 @@ public class WaypointNode : MonoBehaviour
 		
 		hextileSpr.color = new Color32(251, 252, 252, 255);
 		baseTile.gameObject.GetComponent<SpriteRenderer>().color = new Color32(251, 252, 252, 255);
-		GameObject vw = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.identity);
-		sUnCounterSpr=vw.GetComponent<SpriteRenderer>();
+		GameObject counter = Instantiate(WParent.nonCounter, hextile.transform.position,Quaternion.identity);
+		sUnCounterSpr=counter.GetComponent<SpriteRenderer>();
 		sUnCounterSpr.size=new Vector2(2.5f,2.6f);
 		}else if(sUnCount == 3){
 			sUnCounterSpr.size=new Vector2(7.6f,2.6f);
