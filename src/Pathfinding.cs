@@ -45,7 +45,7 @@ public class Pathfinding : MonoBehaviour
     public bool freezed;
     public UnityEngine.SpriteRenderer sr;
     private Transform tr;
-    private bool fakeTaken;
+    private bool targetTaken;
     private bool collided;
     private bool UndoOut;
     public int targRemNum;
@@ -305,10 +305,10 @@ public class Pathfinding : MonoBehaviour
 
             // After a fake target is consumed, the last look point is replaced instead of
             // appended.
-            if (fakeTaken) {
+            if (targetTaken) {
                 lookposs.RemoveAt(lookposs.Count - 1);
                 lookposs.Add(Path[0]);
-                fakeTaken = false;
+                targetTaken = false;
             }
 
             NodeOn.OutEnColor();
@@ -328,7 +328,7 @@ public class Pathfinding : MonoBehaviour
                         // Toggling off then on restarts the effect even if it was still active.
                         diaParts[1].SetActive(true);
                     }
-                    fakeTaken = true;
+                    targetTaken = true;
                 }
                 else {
                     if (targets[targnum].activeSelf) {
@@ -397,7 +397,7 @@ public class Pathfinding : MonoBehaviour
                                 diaParts[1].SetActive(false);
                                 diaParts[1].SetActive(true);
                             }
-                            fakeTaken = true;
+                            targetTaken = true;
                         }
                         else {
                             if (targets[targnum].activeSelf) {
@@ -536,7 +536,7 @@ public class Pathfinding : MonoBehaviour
             if (!targets[i].activeSelf)
             {
                 targets.RemoveAt(i--);
-                if (positions.Count > 1) fakeTaken = true;
+                if (positions.Count > 1) targetTaken = true;
             }
         } 
 
